@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using Gigasoft.ProEssentials;
 using MarketDataEngine;
+using Enums = Gigasoft.ProEssentials.Enums;
 
 namespace PTAnalyzer
 {

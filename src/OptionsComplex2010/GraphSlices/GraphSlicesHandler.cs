@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using System.IO;
 using Gigasoft.ProEssentials;
 using Gigasoft.ProEssentials.Enums;
-using MarketDataLib;
 using Gigasoft.ProEssentials.Structs;
 
 namespace PTAnalyzer

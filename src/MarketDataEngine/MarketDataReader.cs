@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace MarketDataEngine
+{
+    /// <summary>
+    /// A named value of a market data field.
+    /// </summary>
+    public class NVP
+    {
+        public NVP(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        public string Name { get; private set; }
+        public object Value { get; private set; }
+
+        public void Assign(NVP other)
+        {
+            Value = other.Value;
+        }
+    }
+
+    public class DataTickEventArgs : EventArgs
+    {
+        public DataTickEventArgs(string symbol, Dictionary<string, NVP> values)
+        {
+            Symbol = symbol;
+            Values = values;
+        }
+
+        public string Symbol { get; private set; }
+        public Dictionary<string, NVP> Values { get; private set; }
+    }
+
+    public delegate void DataTickEventHandler(DataTickEventArgs e);
+
+    /// <summary>
+    /// Watches fields of symbols' rows in a quotes table (SYMBOL keyed) and raises DataTick when one changes.
+    /// </summary>
+    public class MarketDataReader
+    {
+        private readonly DataTable _table;
+        private readonly List<string> _fields = new List<string>();
+        private readonly HashSet<string> _symbols = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public MarketDataReader(DataTable table)
+        {
+            _table = table;
+            _table.ColumnChanged += TableColumnChanged;
+        }
+
+        public event DataTickEventHandler DataTick;
+
+        public void AddField(string field)
+        {
+            _fields.Add(field);
+        }
+
+        public void AddSymbol(string symbol)
+        {
+            _symbols.Add(symbol);
+        }
+
+        public void RemoveAllSymbols()
+        {
+            _symbols.Clear();
+        }
+
+        private void TableColumnChanged(object sender, DataColumnChangeEventArgs e)
+        {
+            var handler = DataTick;
+            string symbol = e.Row["SYMBOL"] as string;
+            if (handler == null || symbol == null || !_symbols.Contains(symbol))
+                return;
+            if (!_fields.Exists(f => string.Equals(f, e.Column.ColumnName, StringComparison.OrdinalIgnoreCase)))
+                return;
+            var values = new Dictionary<string, NVP>();
+            foreach (string field in _fields)
+                values[field] = new NVP(field, e.Row[field]);
+            handler(new DataTickEventArgs(symbol, values));
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Data;
+using OptionsComplex2010;
+
+namespace PTAControls
+{
+    /// <summary>
+    /// Keeps an order's Bid/Ask/Mid current from the quotes in the Options and Underliers tables.
+    /// </summary>
+    public class DataCalculator
+    {
+        private readonly OrderInfo _order;
+        private readonly PositionsDataSet _dataSet;
+        private bool _running;
+
+        public DataCalculator(OrderInfo order, PositionsDataSet dataSet)
+        {
+            _order = order;
+            _dataSet = dataSet;
+        }
+
+        public void Start()
+        {
+            if (_dataSet == null || _running)
+                return;
+            _running = true;
+            _dataSet.Options.RowChanged += TableRowChanged;
+            _dataSet.Underliers.RowChanged += TableRowChanged;
+            Calculate();
+        }
+
+        public void Stop()
+        {
+            if (!_running)
+                return;
+            _running = false;
+            _dataSet.Options.RowChanged -= TableRowChanged;
+            _dataSet.Underliers.RowChanged -= TableRowChanged;
+        }
+
+        private void TableRowChanged(object sender, DataRowChangeEventArgs e)
+        {
+            Calculate();
+        }
+
+        private void Calculate()
+        {
+            double bid = 0;
+            double ask = 0;
+            if (_order.Legs.Count == 0)
+            {
+                AddQuote(_order.Symbol, IsBuy(_order.Side), 1, ref bid, ref ask);
+            }
+            else
+            {
+                double units = Math.Max(1, Math.Abs(_order.Quantity));
+                foreach (OrderInfo.OrderLeg leg in _order.Legs)
+                    AddQuote(leg.Symbol, IsBuy(leg.Side), Math.Abs(leg.Quantity) / units, ref bid, ref ask);
+            }
+            _order.Bid = Math.Round(bid, 4);
+            _order.Ask = Math.Round(ask, 4);
+            _order.Mid = Math.Round((bid + ask) / 2, 4);
+        }
+
+        private void AddQuote(string symbol, bool buy, double ratio, ref double bid, ref double ask)
+        {
+            double legBid;
+            double legAsk;
+            var option = _dataSet.GetOptionBySymbol(symbol);
+            var underlier = _dataSet.GetUnderlierBySymbol(symbol);
+            if (option != null)
+            {
+                legBid = option.BID;
+                legAsk = option.ASK;
+            }
+            else if (underlier != null)
+            {
+                legBid = underlier.BID;
+                legAsk = underlier.ASK;
+            }
+            else
+            {
+                return;
+            }
+            if (buy)
+            {
+                bid += ratio * legBid;
+                ask += ratio * legAsk;
+            }
+            else
+            {
+                bid -= ratio * legAsk;
+                ask -= ratio * legBid;
+            }
+        }
+
+        private static bool IsBuy(Side side)
+        {
+            return side == Side.LONG || side == Side.LONGPEND || side == Side.FLATPEND;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace PTAnalyzer.Interops
+{
+    public static class NativeInterops
+    {
+        [DllImport("user32.dll")]
+        public static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>
+        /// The host's crash recorder: records the exception pointers of the failing thread.
+        /// </summary>
+        [DllImport("TSCrashRecorder.dll")]
+        public static extern bool TSRecordExceptionInfoEx(IntPtr exceptionPointers, bool terminate);
+    }
+}
