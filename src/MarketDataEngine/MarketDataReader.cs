@@ -39,7 +39,8 @@ namespace MarketDataEngine
     public delegate void DataTickEventHandler(DataTickEventArgs e);
 
     /// <summary>
-    /// Watches fields of symbols' rows in a quotes table (SYMBOL keyed) and raises DataTick when one changes.
+    /// Watches fields of symbols' rows in a quotes table (SYMBOL keyed) and raises DataTick when one changes,
+    /// and once with the current values when a symbol is added.
     /// </summary>
     public class MarketDataReader
     {
@@ -63,6 +64,9 @@ namespace MarketDataEngine
         public void AddSymbol(string symbol)
         {
             _symbols.Add(symbol);
+            var row = _table.Rows.Find(symbol);
+            if (row != null)
+                RaiseDataTick(symbol, row);
         }
 
         public void RemoveAllSymbols()
@@ -72,15 +76,20 @@ namespace MarketDataEngine
 
         private void TableColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
-            var handler = DataTick;
             string symbol = e.Row["SYMBOL"] as string;
-            if (handler == null || symbol == null || !_symbols.Contains(symbol))
-                return;
-            if (!_fields.Exists(f => string.Equals(f, e.Column.ColumnName, StringComparison.OrdinalIgnoreCase)))
+            if (symbol != null && _symbols.Contains(symbol)
+                && _fields.Exists(f => string.Equals(f, e.Column.ColumnName, StringComparison.OrdinalIgnoreCase)))
+                RaiseDataTick(symbol, e.Row);
+        }
+
+        private void RaiseDataTick(string symbol, DataRow row)
+        {
+            var handler = DataTick;
+            if (handler == null)
                 return;
             var values = new Dictionary<string, NVP>();
             foreach (string field in _fields)
-                values[field] = new NVP(field, e.Row[field]);
+                values[field] = new NVP(field, row[field]);
             handler(new DataTickEventArgs(symbol, values));
         }
     }
