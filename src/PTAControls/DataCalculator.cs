@@ -57,6 +57,13 @@ namespace PTAControls
                 foreach (OrderInfo.OrderLeg leg in _order.Legs)
                     AddQuote(leg.Symbol, IsBuy(leg.Side), Math.Abs(leg.Quantity) / units, ref bid, ref ask);
             }
+            if (ask < 0)
+            {
+                // a net credit (a sale) is quoted at its positive price
+                double credit = -ask;
+                ask = -bid;
+                bid = credit;
+            }
             _order.Bid = Math.Round(bid, 4);
             _order.Ask = Math.Round(ask, 4);
             _order.Mid = Math.Round((bid + ask) / 2, 4);
