@@ -36,18 +36,18 @@ namespace OrderEntryControls
             ForeColor = Color.White;
             ViewModel = new SpreadOrderViewModel();
             _model = ViewModel.DataModel;
-            _description = Add(new Label { AutoEllipsis = true }, "Order", 150);
+            _description = Add(new Label { AutoEllipsis = true }, "Order", 135);
             _account = Add(NewCombo(), "Account", 95);
             _quantity = Add(NewNumber(1, 1000000, 0), "Quantity", 60);
             _type = Add(NewCombo(), "Type", 85);
             _limit = Add(NewNumber(-100000, 100000, 2), "Limit", 70);
             _stop = Add(NewNumber(-100000, 100000, 2), "Stop", 70);
             _duration = Add(NewCombo(), "Duration", 65);
-            _route = Add(NewCombo(), "Route", 75);
+            _route = Add(NewCombo(), "Route", 70);
             _bid = Add(new Label(), "Bid", 50);
             _ask = Add(new Label(), "Ask", 50);
             _mid = Add(new Label(), "Mid", 50);
-            _place = Add(new Button { Text = "Place", FlatStyle = FlatStyle.Popup, BackColor = Color.DarkGreen, ForeColor = Color.White }, "", 55);
+            _place = Add(new Button { Text = "Place", FlatStyle = FlatStyle.Flat, BackColor = Color.DarkGreen, ForeColor = Color.White }, "", 55);
             _clear = Add(new Button { Text = "Clear", FlatStyle = FlatStyle.Flat, BackColor = Color.FromArgb(64, 64, 64), ForeColor = Color.White }, "", 55);
             _type.SelectedIndexChanged += (sender, e) => EnableEditors();
             _place.Click += PlaceClick;
@@ -66,7 +66,7 @@ namespace OrderEntryControls
         {
             Controls.Add(new Label { Text = caption, Location = new Point(_left, 2), Size = new Size(width, 14), ForeColor = Color.Gray });
             control.Location = new Point(_left, 18);
-            control.Size = new Size(width, 21);
+            control.Size = new Size(width, control is Button ? 23 : 21);
             if (control is Label)
                 control.ForeColor = Color.White;
             Controls.Add(control);
@@ -106,6 +106,8 @@ namespace OrderEntryControls
 
         private void Post(Action action)
         {
+            if (IsDisposed)
+                return;
             if (InvokeRequired)
                 BeginInvoke(action);
             else
@@ -135,8 +137,6 @@ namespace OrderEntryControls
             _bid.Text = spread.Bid.ToString("0.00");
             _ask.Text = spread.Ask.ToString("0.00");
             _mid.Text = spread.Mid.ToString("0.00");
-            if (_limit.Value == 0 && _limit.Enabled)
-                _limit.Value = Clamp(_limit, Math.Round(spread.Mid, 2));
         }
 
         private static decimal Clamp(NumericUpDown number, double value)
