@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -26,7 +27,8 @@ namespace PTAControls
 
         public void Restore(string file)
         {
-            Apply(XElement.Load(file));
+            using (var stream = File.OpenRead(file))
+                Apply(XElement.Load(stream));
         }
 
         public void RestoreDefault()

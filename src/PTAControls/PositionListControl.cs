@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using OptionsComplex2010;
@@ -261,7 +262,8 @@ namespace PTAControls
         public void ReadPositions(string file)
         {
             var data = new PositionsDataSet();
-            data.ReadXml(file);
+            using (var stream = File.OpenRead(file))
+                data.ReadXml(stream);
             _dataSet.Legs.Clear();
             _dataSet.Positions.Clear();
             CopyPositions(data, _dataSet);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -110,7 +111,8 @@ namespace PTAControls
         public void LoadSettings(string file)
         {
             var loaded = new DataSet();
-            loaded.ReadXml(file, XmlReadMode.ReadSchema);
+            using (var stream = File.OpenRead(file))
+                loaded.ReadXml(stream, XmlReadMode.ReadSchema);
             var table = loaded.Tables["Settings"];
             var source = table != null && table.Rows.Count > 0 ? table.Rows[0] : null;
             LoadRow(column => source != null && source.Table.Columns.Contains(column.ColumnName) ? source[column.ColumnName] : column.DefaultValue);

@@ -58,9 +58,12 @@ namespace SymbolLookup
                     return;
                 try
                 {
-                    var symbols = XDocument.Load(value).Root.Elements("Symbol").Select(s => s.Value).Take(MaxRecent).ToList();
-                    _recent.Clear();
-                    _recent.AddRange(symbols);
+                    using (var stream = File.OpenRead(value))
+                    {
+                        var symbols = XDocument.Load(stream).Root.Elements("Symbol").Select(s => s.Value).Take(MaxRecent).ToList();
+                        _recent.Clear();
+                        _recent.AddRange(symbols);
+                    }
                 }
                 catch (Exception)
                 {

@@ -39,7 +39,7 @@ namespace PTAnalyzer.Tests
             Write(TradeServer, "accounts.csv", "ACCOUNT", "ACC1", "ACC2");
             Write(TradeServer, "durations.csv", "ASSETTYPE,DURATION", "Hugo,DAY", "Hugo,GTC", "Equity,DAY", "EquityOption,DAY", "EquityOption,GTC");
             Write(TradeServer, "routes.csv", "ASSETTYPE,ROUTE", "Hugo,Intelligent", "Equity,Intelligent", "EquityOption,Intelligent", "EquityOption,CBOE");
-            Write(TradeServer, "preferences.csv", "ASSETTYPE,DURATION,ROUTE,QUANTITYINC", "Equity,DAY,Intelligent,100", "EquityOption,GTC,CBOE,1");
+            Write(TradeServer, "preferences.csv", "ASSETTYPE,DURATION,ROUTE,QUANTITYINC", "Equity,DAY,Intelligent,100", "EquityOption,DAY,CBOE,1");
             Write(TradeServer, "positions.csv", "ACCOUNT,SYMBOL,QUANTITY,AVGPRICE,OPENPL,PERCENTCHANGE",
                 "ACC1,TST,100,95,500,5", "ACC2,TST,-50,104,-200,-4", "ACC1," + Symbol(true, 100, Monthly) + ",2,1.5,100,10");
             Environment.SetEnvironmentVariable("PTA_MARKETDATA", MarketData);

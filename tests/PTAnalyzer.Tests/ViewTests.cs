@@ -1,0 +1,290 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Docking;
+using Gigasoft.ProEssentials;
+using OptionsComplex2010;
+using OrderEntryControls;
+using PTAControls;
+using PTAnalyzer.Dialogs;
+using SymbolLookup;
+using Xunit;
+
+namespace PTAnalyzer.Tests
+{
+    /// <summary>
+    /// The analyzer as the host starts it, used through its window.
+    /// </summary>
+    public class ViewTests
+    {
+        private static GraphAnalyzer Start()
+        {
+            var analyzer = new GraphAnalyzer();
+            analyzer.Show(IntPtr.Zero);
+            analyzer.SetWindowHandle(new IntPtr(0x4242));
+            return analyzer;
+        }
+
+        private static void Load(AnalyzerView view, string symbol)
+        {
+            var label = Ui.Find<Label>(view, "labelSymbolError");
+            Ui.Type(Ui.First<ComboBox>(Ui.Find<SymbolLookupControl>(view, "symbolLookupControl1")), symbol);
+            Assert.True(Ui.Pump(() => label.Text != "Loading..."));
+        }
+
+        private static string[] StatusCaptions(AnalyzerView view)
+        {
+            return view.StatusBar.ItemLinks.Select(link => link.Item.Caption ?? "").ToArray();
+        }
+
+        private static BarItem Item(AnalyzerView view, string caption)
+        {
+            return view.Ribbon.Items.First(item => item.Caption == caption);
+        }
+
+        /// <summary>Loads TST and adds the monthly 100 call from the option chain matrix, shown on the 2D graph.</summary>
+        private static Pesgo AddCallFromMatrix(TestHost host, AnalyzerView view)
+        {
+            Load(view, "TST");
+            Ui.Click(Ui.First<DataGridView>(view.GetSpreadMatrixControl()), "C" + host.Monthly.ToString("yyyyMMdd"), 4, false);
+            Ui.Find<DockPanel>(view, "panelContainer1").ActiveChild = Ui.Find<DockPanel>(view, "panelGraph2D");
+            var pesgo = Ui.Find<Pesgo>(view, "Pesgo1");
+            Ui.Pump(() => pesgo.PeData.Subsets > 0);
+            return pesgo;
+        }
+
+        [Fact]
+        public void StartsOnlineAndLoadsATypedSymbolIntoTheMatrix()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                Assert.Contains("Online", StatusCaptions(view));
+                Assert.DoesNotContain(StatusCaptions(view), caption => caption.StartsWith("INITIALIZATION FAILED"));
+                var label = Ui.Find<Label>(view, "labelSymbolError");
+                Load(view, "nope");
+                Assert.Equal(Color.Red, label.ForeColor);
+                Assert.Contains("NOPE", label.Text);
+                Load(view, "tst");
+                Assert.Contains("Test Corp", label.Text);
+                var matrix = Ui.First<DataGridView>(view.GetSpreadMatrixControl());
+                Assert.Equal(9, matrix.RowCount);
+                Assert.Equal("100", matrix["Strike", 4].Value);
+                Assert.Equal("2.00", matrix["C" + host.Monthly.ToString("yyyyMMdd"), 4].Value);
+                Assert.Contains("TST", Directory.GetFiles(".").Select(File.ReadAllText).First(text => text.Contains("<Symbols>")));
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void MatrixClickGraphsThePositionWithItsConeAndUncheckingRemovesIt()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                var pesgo = AddCallFromMatrix(host, view);
+                var positions = view.GetPositionListControl().DataSet.Positions;
+                Assert.Equal(1, positions.Rows.Count);
+                Assert.Equal(4, pesgo.PeData.Subsets);
+                Assert.StartsWith("Probability", pesgo.PeString.SubsetLabels[3]);
+                Assert.Equal(-200, pesgo.PeData.Y[2, 0], 1);
+                Assert.Equal(1800, pesgo.PeData.Y[2, 99], 0);
+                positions.First().SELECTED = false;
+                Ui.Pump(() => pesgo.PeData.Subsets == 0);
+                Assert.Equal(0, pesgo.PeData.Subsets);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void SettingsTakeEffectOnTheGraphAndTheChain()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                var pesgo = AddCallFromMatrix(host, view);
+                var settings = view.GetSettingsControl().DataSet.Settings[0];
+                settings.GraphType = (int)ChartTypeId.Delta;
+                settings.XZoom = 10;
+                Assert.Equal("Delta", pesgo.PeString.MainTitle);
+                Assert.Equal(90, pesgo.PeData.X[0, 0], 3);
+                Assert.Equal(100, pesgo.PeData.Y[2, 99], 1);
+                settings.ProximityOnStrikes = 1;
+                Ui.Pump(() => view.GetPositionListControl().DataSet.Options.Rows.Count == 12);
+                Assert.Equal(2, Ui.First<DataGridView>(view.GetSpreadMatrixControl()).RowCount);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void SendFillsTheOrderBarAndPlaceSendsTheOrder()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                AddCallFromMatrix(host, view);
+                Ui.Click(Ui.First<DataGridView>(view.GetPositionListControl()), "Send", 0, true);
+                var bar = Ui.Find<SpreadOrderControl>(view, "spreadOrderControl1");
+                var model = bar.ViewModel.DataModel;
+                Assert.True(model.OrderSettings.Activate);
+                Assert.Equal("ACC1", model.Spread.Account);
+                Assert.Equal("DAY", model.Spread.Duration);
+                Assert.Equal(new[] { "Intelligent", "CBOE" }, model.OrderSettings.Routes);
+                Assert.Equal(1.9, model.Spread.Bid, 3);
+                Assert.Equal(2.1, model.Spread.Ask, 3);
+                bar.Controls.OfType<NumericUpDown>().ElementAt(1).Value = 2.05m;
+                bar.Controls.OfType<Button>().First(button => button.Text == "Place").PerformClick();
+                Assert.Contains("BUYTOOPEN,1," + TestHost.Symbol(true, 100, host.Monthly) + ",Limit,2.05",
+                    File.ReadAllText(Path.Combine(host.TradeServer, "orders.log")));
+                Ui.Pump(() => StatusCaptions(view)[0].StartsWith("Order accepted"));
+                Assert.StartsWith("Order accepted", StatusCaptions(view)[0]);
+                Assert.False(model.OrderSettings.Activate);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void RealPositionsFollowTheSettingsAndCloseFillsTheOrderBar()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                Load(view, "TST");
+                var grid = Ui.First<DataGridView>(view.GetRealPositionListControl());
+                Assert.Equal(3, grid.RowCount);
+                view.GetSettingsControl().DataSet.Settings[0].ShowRealPositionsForAccount = "ACC2";
+                Assert.Equal(1, grid.RowCount);
+                Assert.Equal(-50, grid["Quantity", 0].Value);
+                Ui.Click(grid, "Close", 0, true);
+                var order = (OrderInfo)Ui.Find<SpreadOrderControl>(view, "spreadOrderControl1").ViewModel.DataModel.Spread;
+                Assert.Equal("ACC2", order.Account);
+                Assert.Equal(Side.FLATPEND, order.Legs.Single().Side);
+                Assert.Equal(50, order.Legs.Single().Quantity);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void WorkspaceSaveLoadAndResetKeepPositionsSettingsAndPanels()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                AddCallFromMatrix(host, view);
+                var settings = view.GetSettingsControl().DataSet.Settings[0];
+                var realPositions = Ui.Find<DockPanel>(view, "panelRealPositionsControl");
+                settings.GraphType = (int)ChartTypeId.Gamma;
+                Item(view, "Save").PerformClick();
+                Ui.Click(Ui.First<DataGridView>(view.GetPositionListControl()), "Delete", 0, true);
+                settings.GraphType = (int)ChartTypeId.Rho;
+                Item(view, "Real Positions").PerformClick();
+                Assert.Equal(DockVisibility.Hidden, realPositions.Visibility);
+                view.RestoreWorkspace();
+                Assert.Equal(1, view.GetPositionListControl().DataSet.Positions.Rows.Count);
+                Assert.Equal((int)ChartTypeId.Gamma, view.GetSettingsControl().DataSet.Settings[0].GraphType);
+                Assert.Equal(DockVisibility.Visible, realPositions.Visibility);
+                view.RestoreDefaultWorkspace();
+                Assert.Equal((int)ChartTypeId.ProfitLoss, view.GetSettingsControl().DataSet.Settings[0].GraphType);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void HostExchangesStateAndSettings()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                var model = host.CreateModel();
+                TestHost.Load(model, "TST");
+                var state = model.GetState();
+                var position = state.Positions.NewPositionsRow();
+                position.USYMBOL = "TST";
+                position.DESCRIPTION = "Host position";
+                state.Positions.Rows.Add(position);
+                state.Legs.Rows.Add(null, position.ID, TestHost.Symbol(false, 95, host.Monthly), -1, 2.5, true);
+                analyzer.SetState(state);
+                Assert.Equal("Test State Loaded for: TST", Ui.Find<Label>(view, "labelSymbolError").Text);
+                Assert.Equal("Host position", analyzer.GetState().Positions.First().DESCRIPTION);
+                Assert.Equal(1, view.GetPositionListControl().GetSelectedVisibleSpreads(false).Length);
+                var settings = analyzer.GetSettings();
+                settings.Settings[0].GraphType = (int)ChartTypeId.Vega;
+                analyzer.SetSettings(settings);
+                Assert.Equal((int)ChartTypeId.Vega, analyzer.GetSettings().Settings[0].GraphType);
+                Ui.Find<DockPanel>(view, "panelContainer1").ActiveChild = Ui.Find<DockPanel>(view, "panelGraph2D");
+                Ui.Pump(() => Ui.Find<Pesgo>(view, "Pesgo1").PeString.MainTitle == "Vega");
+                Assert.Equal("Vega", Ui.Find<Pesgo>(view, "Pesgo1").PeString.MainTitle);
+                analyzer.Close();
+            }
+        }
+
+        [DllImport("libc")]
+        private static extern int dup(int fd);
+
+        [DllImport("libc")]
+        private static extern int dup2(int fd, int fd2);
+
+        /// <summary>What the user32 stand-in prints on stderr while the action runs.</summary>
+        private static string PostedMessages(Action action)
+        {
+            string file = Path.GetTempFileName();
+            int saved = dup(2);
+            using (var stream = new FileStream(file, FileMode.Open))
+            {
+                dup2(stream.SafeFileHandle.DangerousGetHandle().ToInt32(), 2);
+                action();
+                dup2(saved, 2);
+            }
+            return File.ReadAllText(file);
+        }
+
+        [Fact]
+        public void HelpAndF1PostTheActivePanelsHelpIdToTheHost()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                string posted = PostedMessages(() =>
+                {
+                    Item(view, "Help").PerformClick();
+                    Ui.Raise(Ui.Find<SpreadOrderControl>(view, "spreadOrderControl1"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                    Ui.Raise(view, "OnKeyDown", new KeyEventArgs(Keys.F1));
+                });
+                Assert.Equal(new[] { "PostMessage hwnd=0x4242 msg=0x402 wParam=70000 lParam=0", "PostMessage hwnd=0x4242 msg=0x402 wParam=77000 lParam=0" },
+                    posted.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void UnhandledErrorShowsTheExceptionDialog()
+        {
+            string shown = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ExceptionDialog>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                shown = Ui.First<TextBox>(dialog).Text;
+                dialog.Close();
+                timer.Stop();
+            };
+            timer.Start();
+            Assert.ThrowsAny<Exception>(() => AnalyzerView.ShowException(new InvalidOperationException("Quote feed broke")));
+            Assert.Contains("Quote feed broke", shown);
+        }
+    }
+}
