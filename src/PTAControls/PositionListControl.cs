@@ -321,6 +321,11 @@ namespace PTAControls
                 if (grid.CurrentCell is DataGridViewCheckBoxCell)
                     grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
             };
+            grid.CellMouseUp += (sender, e) =>
+            {
+                if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn)
+                    grid.EndEdit();
+            };
             grid.DataError += (sender, e) => e.ThrowException = false;
             grid.CellPainting += (sender, e) =>
             {
