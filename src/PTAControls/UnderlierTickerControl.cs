@@ -19,38 +19,18 @@ namespace PTAControls
         public UnderlierTickerControl()
         {
             BackColor = Color.Black;
-            _grid = new DataGridView
-            {
-                Name = "Underlier",
-                Dock = DockStyle.Fill,
-                AutoGenerateColumns = false,
-                AllowUserToAddRows = false,
-                AllowUserToDeleteRows = false,
-                AllowUserToResizeRows = false,
-                RowHeadersVisible = false,
-                ReadOnly = true,
-                ScrollBars = ScrollBars.None,
-                BackgroundColor = Color.Black,
-                GridColor = Color.FromArgb(64, 64, 64),
-                BorderStyle = BorderStyle.None,
-                EnableHeadersVisualStyles = false,
-                ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing,
-                ColumnHeadersHeight = 18
-            };
+            _grid = PositionListControl.CreateGrid("Underlier");
+            _grid.ReadOnly = true;
+            _grid.ScrollBars = ScrollBars.None;
+            _grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+            _grid.ColumnHeadersHeight = 18;
             _grid.RowTemplate.Height = 20;
-            _grid.DefaultCellStyle.BackColor = Color.Black;
-            _grid.DefaultCellStyle.ForeColor = Color.White;
             _grid.DefaultCellStyle.SelectionBackColor = Color.Black;
-            _grid.DefaultCellStyle.SelectionForeColor = Color.White;
-            _grid.ColumnHeadersDefaultCellStyle.BackColor = Color.FromArgb(32, 32, 32);
-            _grid.ColumnHeadersDefaultCellStyle.ForeColor = Color.Silver;
-            _grid.ColumnHeadersDefaultCellStyle.SelectionBackColor = Color.FromArgb(32, 32, 32);
-            _grid.DataError += (sender, e) => e.ThrowException = false;
-            AddColumn("SYMBOL", "Symbol", null, 80);
-            AddColumn("DESCRIPTION", "Description", null, 260);
-            AddColumn("LAST", "Last", "0.00", 80);
-            AddColumn("BID", "Bid", "0.00", 80);
-            AddColumn("ASK", "Ask", "0.00", 80);
+            PositionListControl.AddColumn(_grid, new DataGridViewTextBoxColumn(), "Symbol", "SYMBOL", null, 80);
+            PositionListControl.AddColumn(_grid, new DataGridViewTextBoxColumn(), "Description", "DESCRIPTION", null, 260);
+            PositionListControl.AddColumn(_grid, new DataGridViewTextBoxColumn(), "Last", "LAST", "0.00", 80);
+            PositionListControl.AddColumn(_grid, new DataGridViewTextBoxColumn(), "Bid", "BID", "0.00", 80);
+            PositionListControl.AddColumn(_grid, new DataGridViewTextBoxColumn(), "Ask", "ASK", "0.00", 80);
             Controls.Add(_grid);
             _layout = new GridLayout(_grid);
         }
@@ -90,26 +70,10 @@ namespace PTAControls
             _layout.RestoreDefault();
         }
 
-        private void AddColumn(string property, string header, string format, int width)
-        {
-            var column = new DataGridViewTextBoxColumn
-            {
-                Name = property,
-                HeaderText = header,
-                DataPropertyName = property,
-                Width = width,
-                SortMode = DataGridViewColumnSortMode.NotSortable
-            };
-            column.DefaultCellStyle.Format = format ?? "";
-            if (format != null)
-                column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-            _grid.Columns.Add(column);
-        }
-
         private void ApplyFilter()
         {
             if (_view != null)
-                _view.RowFilter = string.Format("SYMBOL = '{0}'", _symbol.Replace("'", "''"));
+                _view.RowFilter = PositionListControl.Filter("SYMBOL", _symbol);
         }
     }
 }
