@@ -34,8 +34,7 @@ namespace SymbolLookup
             };
             _combo.KeyPress += (sender, e) => e.KeyChar = char.ToUpperInvariant(e.KeyChar);
             _combo.KeyDown += ComboKeyDown;
-            _combo.TextUpdate += (sender, e) => FillItems();
-            _combo.DropDown += (sender, e) => FillItems();
+            _combo.TextUpdate += (sender, e) => FillItems(_combo.Text);
             _combo.SelectionChangeCommitted += (sender, e) => Submit(_combo.SelectedItem as string);
             Controls.Add(_combo);
             Height = _combo.Height;
@@ -64,6 +63,7 @@ namespace SymbolLookup
                         _recent.Clear();
                         _recent.AddRange(symbols);
                     }
+                    FillItems("");
                 }
                 catch (Exception)
                 {
@@ -91,6 +91,7 @@ namespace SymbolLookup
             if (_recent.Count > MaxRecent)
                 _recent.RemoveRange(MaxRecent, _recent.Count - MaxRecent);
             SaveRecent();
+            FillItems("");
             _combo.Text = symbol;
             _combo.SelectAll();
             var handler = NewSymbol;
@@ -114,11 +115,11 @@ namespace SymbolLookup
         }
 
         // Changing Items while the user types resets the box's text and caret, so both are put back.
-        private void FillItems()
+        private void FillItems(string typed)
         {
             var text = _combo.Text;
             var caret = _combo.SelectionStart;
-            var prefix = text.Trim().ToUpperInvariant();
+            var prefix = typed.Trim().ToUpperInvariant();
             var symbols = _recent.Where(s => s.StartsWith(prefix, StringComparison.Ordinal)).ToList();
             try
             {
