@@ -84,7 +84,6 @@ namespace MarketDataEngine
                 double move = volatility * Math.Sqrt(d / DaysPerYear);
                 gdata.XData[i] = (float)(last * Math.Exp(upper ? move : -move));
                 gdata.YData[i] = (float)d;
-                gdata.ZData[i] = (float)(start + d);
             }
         }
 

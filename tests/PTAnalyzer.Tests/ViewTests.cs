@@ -217,7 +217,7 @@ namespace PTAnalyzer.Tests
                 analyzer.SetState(state);
                 Assert.Equal("Test State Loaded for: TST", Ui.Find<Label>(view, "labelSymbolError").Text);
                 Assert.Equal("Host position", analyzer.GetState().Positions.First().DESCRIPTION);
-                Assert.Equal(1, view.GetPositionListControl().GetSelectedVisibleSpreads(false).Length);
+                Assert.Single(view.GetPositionListControl().GetSelectedVisibleSpreads(false));
                 var settings = analyzer.GetSettings();
                 settings.Settings[0].GraphType = (int)ChartTypeId.Vega;
                 analyzer.SetSettings(settings);
