@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
@@ -82,6 +84,21 @@ namespace PTAnalyzer.Tests
         }
 
         [Fact]
+        public void StatusBarFollowsTheMarketDataConnection()
+        {
+            using (var host = new TestHost())
+            {
+                Directory.Move(host.MarketData, host.MarketData + ".away");
+                var analyzer = Start();
+                Assert.Contains("Offline", StatusCaptions(analyzer.Form));
+                Directory.Move(host.MarketData + ".away", host.MarketData);
+                analyzer.Calculate();
+                Assert.Contains("Online", StatusCaptions(analyzer.Form));
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
         public void MatrixClickGraphsThePositionWithItsConeAndUncheckingRemovesIt()
         {
             using (var host = new TestHost())
@@ -98,6 +115,27 @@ namespace PTAnalyzer.Tests
                 positions.First().SELECTED = false;
                 Ui.Pump(() => pesgo.PeData.Subsets == 0);
                 Assert.Equal(0, pesgo.PeData.Subsets);
+                analyzer.Close();
+            }
+        }
+
+        [Fact]
+        public void PinnedSliceShowsTheValueAtLastAndFollowsTicks()
+        {
+            using (var host = new TestHost())
+            {
+                var analyzer = Start();
+                var view = analyzer.Form;
+                var table = AddCallFromMatrix(host, view).PeAnnotation.Table;
+                var slices = (GraphSlicesHandler)typeof(AnalyzerView).GetField("gsh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+                slices.AddPinnedSlice();
+                Assert.Equal("100.00", table.Text[1, 1]);
+                Assert.Equal("Last", table.Text[1, 2]);
+                Assert.Equal(200, double.Parse(table.Text[1, 3], CultureInfo.InvariantCulture), 0);
+                host.WriteUnderlier(105);
+                analyzer.Calculate();
+                Assert.Equal("105.00", table.Text[1, 1]);
+                Assert.True(double.Parse(table.Text[1, 4], CultureInfo.InvariantCulture) > 300);
                 analyzer.Close();
             }
         }
