@@ -79,6 +79,7 @@ namespace PTAnalyzer.Tests
                 Assert.Equal("100", matrix["Strike", 4].Value);
                 Assert.Equal("2.00", matrix["C" + host.Monthly.ToString("yyyyMMdd"), 4].Value);
                 Assert.Contains("TST", Directory.GetFiles(".").Select(File.ReadAllText).First(text => text.Contains("<Symbols>")));
+                Assert.Contains("TST", Ui.First<ComboBox>(Ui.Find<SymbolLookupControl>(view, "symbolLookupControl1")).Items.Cast<string>());
                 analyzer.Close();
             }
         }
@@ -184,6 +185,14 @@ namespace PTAnalyzer.Tests
                     File.ReadAllText(Path.Combine(host.TradeServer, "orders.log")));
                 Ui.Pump(() => StatusCaptions(view)[0].StartsWith("Order accepted"));
                 Assert.StartsWith("Order accepted", StatusCaptions(view)[0]);
+                Assert.False(model.OrderSettings.Activate);
+                var positions = Ui.First<DataGridView>(view.GetPositionListControl());
+                Ui.Click(positions, "Send", 0, true);
+                bar.Controls.OfType<Button>().First(button => button.Text == "Clear").PerformClick();
+                Assert.False(model.OrderSettings.Activate);
+                Ui.Click(positions, "Send", 0, true);
+                Assert.True(model.OrderSettings.Activate);
+                Ui.Click(positions, "Delete", 0, true);
                 Assert.False(model.OrderSettings.Activate);
                 analyzer.Close();
             }
