@@ -9,13 +9,11 @@ namespace MarketDataEngine
     /// </summary>
     public class NVP
     {
-        public NVP(string name, object value)
+        public NVP(object value)
         {
-            Name = name;
             Value = value;
         }
 
-        public string Name { get; private set; }
         public object Value { get; private set; }
 
         public void Assign(NVP other)
@@ -26,13 +24,11 @@ namespace MarketDataEngine
 
     public class DataTickEventArgs : EventArgs
     {
-        public DataTickEventArgs(string symbol, Dictionary<string, NVP> values)
+        public DataTickEventArgs(Dictionary<string, NVP> values)
         {
-            Symbol = symbol;
             Values = values;
         }
 
-        public string Symbol { get; private set; }
         public Dictionary<string, NVP> Values { get; private set; }
     }
 
@@ -66,7 +62,7 @@ namespace MarketDataEngine
             _symbols.Add(symbol);
             var row = _table.Rows.Find(symbol);
             if (row != null)
-                RaiseDataTick(symbol, row);
+                RaiseDataTick(row);
         }
 
         public void RemoveAllSymbols()
@@ -79,18 +75,18 @@ namespace MarketDataEngine
             string symbol = e.Row["SYMBOL"] as string;
             if (symbol != null && _symbols.Contains(symbol)
                 && _fields.Exists(f => string.Equals(f, e.Column.ColumnName, StringComparison.OrdinalIgnoreCase)))
-                RaiseDataTick(symbol, e.Row);
+                RaiseDataTick(e.Row);
         }
 
-        private void RaiseDataTick(string symbol, DataRow row)
+        private void RaiseDataTick(DataRow row)
         {
             var handler = DataTick;
             if (handler == null)
                 return;
             var values = new Dictionary<string, NVP>();
             foreach (string field in _fields)
-                values[field] = new NVP(field, row[field]);
-            handler(new DataTickEventArgs(symbol, values));
+                values[field] = new NVP(row[field]);
+            handler(new DataTickEventArgs(values));
         }
     }
 }

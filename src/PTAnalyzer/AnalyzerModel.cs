@@ -40,7 +40,7 @@ namespace PTAnalyzer
 
         public AnalyzerModel()
         {
-            CurrentLast = new NVP("Last", 0.0);
+            CurrentLast = new NVP(0.0);
         }
 
         public event LoadCompletedEventHandler LoadCompleted;
@@ -103,7 +103,7 @@ namespace PTAnalyzer
                 Engine.ApplyChain(chain);
                 OrderManager.MaintainRealPositionsInstrumentsData();
                 CurrentSymbol = chain.Quote.Symbol;
-                CurrentLast.Assign(new NVP("Last", chain.Quote.Last));
+                CurrentLast = new NVP(chain.Quote.Last);
                 IsLoaded = true;
                 args.Symbol = CurrentSymbol;
                 args.Description = string.Format("{0} ({1} options)", chain.Quote.Description, chain.Options.Count);
@@ -193,7 +193,7 @@ namespace PTAnalyzer
             if (underlier != null)
             {
                 CurrentSymbol = underlier.SYMBOL;
-                CurrentLast.Assign(new NVP("Last", underlier.LAST));
+                CurrentLast = new NVP(underlier.LAST);
                 IsLoaded = true;
             }
             var handler = TestStateLoaded;
