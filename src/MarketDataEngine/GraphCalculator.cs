@@ -121,7 +121,7 @@ namespace MarketDataEngine
         /// Sums over the legs of quantity × contract size × (value | greek) at the price and OLE time;
         /// P&amp;L against the legs' entry prices. A leg that is not an option is the stock.
         /// </summary>
-        public OCCalcResults Evaluate(Spread[] spreads, double price, double time, bool greeks)
+        private OCCalcResults Evaluate(Spread[] spreads, double price, double time, bool greeks)
         {
             var results = new OCCalcResults();
             foreach (var leg in spreads.SelectMany(s => s.Legs))

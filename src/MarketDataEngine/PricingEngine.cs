@@ -216,7 +216,7 @@ namespace MarketDataEngine
         /// <summary>
         /// The volatility at which the option is worth price, by bisection; 0 when no volatility gives that price.
         /// </summary>
-        public double ImpliedVolatility(bool isCall, double price, double strike, double years, double value)
+        private double ImpliedVolatility(bool isCall, double price, double strike, double years, double value)
         {
             double low = 0.001;
             double high = 5;
