@@ -71,24 +71,11 @@ namespace PTAControls
 
         private void AddQuote(string symbol, bool buy, double ratio, ref double bid, ref double ask)
         {
-            double legBid;
-            double legAsk;
-            var option = _dataSet.GetOptionBySymbol(symbol);
-            var underlier = _dataSet.GetUnderlierBySymbol(symbol);
-            if (option != null)
-            {
-                legBid = option.BID;
-                legAsk = option.ASK;
-            }
-            else if (underlier != null)
-            {
-                legBid = underlier.BID;
-                legAsk = underlier.ASK;
-            }
-            else
-            {
+            DataRow quote = (DataRow)_dataSet.GetOptionBySymbol(symbol) ?? _dataSet.GetUnderlierBySymbol(symbol);
+            if (quote == null)
                 return;
-            }
+            double legBid = (double)quote["BID"];
+            double legAsk = (double)quote["ASK"];
             if (buy)
             {
                 bid += ratio * legBid;
