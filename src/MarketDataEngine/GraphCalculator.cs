@@ -91,7 +91,7 @@ namespace MarketDataEngine
         {
             var options = _dataSet.Options.Where(o => o.USYMBOL == symbol && o.EXPIRATION >= DateTime.Today).ToList();
             if (OptionVolatilityType == OptionVolatilityTypeId.Fixed || options.Count == 0)
-                return FixedVolatilityValue / 100;
+                return FixedVolatilityValue / 100 * (1 + TrimVolatilityPercent / 100);
             DateTime nearest = options.Min(o => o.EXPIRATION);
             return Volatility(options.Where(o => o.EXPIRATION == nearest).OrderBy(o => Math.Abs(o.STRIKE - last)).First());
         }
@@ -148,6 +148,9 @@ namespace MarketDataEngine
                 if (!greeks)
                     continue;
                 double h = price * 0.001;
+                // a bump inside the tree's node spacing sees its steps, not its curve
+                if (_engine.Model == PricingModelId.Binomial && years > 0)
+                    h = Math.Max(h, price * (Math.Exp(2 * volatility * Math.Sqrt(years / PricingEngine.BinomialSteps)) - 1));
                 double up = _engine.OptionValue(isCall, price + h, strike, years, volatility, rate);
                 double down = _engine.OptionValue(isCall, price - h, strike, years, volatility, rate);
                 results.Delta += quantity * (up - down) / (2 * h);

@@ -22,7 +22,7 @@ namespace MarketDataEngine
             public List<OptionQuote> AllOptions;
         }
 
-        private const int BinomialSteps = 100;
+        internal const int BinomialSteps = 100;
 
         private readonly CALMarketDataProvider _provider;
         private readonly PositionsDataSet _dataSet;
@@ -262,7 +262,8 @@ namespace MarketDataEngine
         {
             double dt = years / BinomialSteps;
             double up = Math.Exp(volatility * Math.Sqrt(dt));
-            double p = (Math.Exp(rate * dt) - 1 / up) / (up - 1 / up);
+            // below about rate·√dt of volatility the up-probability passes 1
+            double p = Math.Min(1, (Math.Exp(rate * dt) - 1 / up) / (up - 1 / up));
             double discount = Math.Exp(-rate * dt);
             var values = new double[BinomialSteps + 1];
             for (int i = 0; i <= BinomialSteps; ++i)

@@ -64,6 +64,16 @@ namespace PTAnalyzer.Tests
                 Assert.True(american.tv > european.tv + 10, american.tv + " <= " + european.tv);
                 Assert.True(american.tv >= 1000);
                 Assert.Equal(model.Engine.OptionValue(true, 90, 100, 1, 0.2), new PricingEngine(null, new PositionsDataSet()).OptionValue(true, 90, 100, 1, 0.2), 1);
+                var callModel = host.CreateModel(OneYearOption(true, 100));
+                callModel.Engine.GraphCalculator.OptionVolatilityType = OptionVolatilityTypeId.Fixed;
+                var call = new[] { Position("OPT", 1, 0.0) };
+                var blackScholes = new SliceData { uprice = 100 };
+                var binomial = new SliceData { uprice = 100 };
+                callModel.CalculatePriceSlice(call, blackScholes, DateTime.Now);
+                callModel.Engine.Model = PricingModelId.Binomial;
+                callModel.CalculatePriceSlice(call, binomial, DateTime.Now);
+                Assert.Equal(1, binomial.delta / blackScholes.delta, 2);
+                Assert.Equal(1, binomial.gamma / blackScholes.gamma, 1);
             }
         }
 
@@ -82,6 +92,9 @@ namespace PTAnalyzer.Tests
                 var put = positions.GetOptionBySymbol(TestHost.Symbol(false, 90, host.Quarterly));
                 Assert.Equal(0.3, call.IV, 2);
                 Assert.Equal(0.25, put.IV, 2);
+                model.Engine.Model = PricingModelId.Binomial;
+                var inTheMoney = positions.GetOptionBySymbol(TestHost.Symbol(true, 90, host.Quarterly));
+                Assert.Equal((inTheMoney.BID + inTheMoney.ASK) / 2, model.Engine.OptionValue(true, 100, 90, (host.Quarterly.ToOADate() - DateTime.Now.ToOADate()) / 365, inTheMoney.IV), 3);
             }
         }
 
