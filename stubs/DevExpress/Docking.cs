@@ -15,7 +15,7 @@ namespace DevExpress.XtraBars.Docking
 {
     public enum DockingStyle
     {
-        Float, Top, Bottom, Left, Right, Fill
+        Float, Bottom, Left, Right, Fill
     }
 
     public enum DockVisibility
@@ -25,7 +25,7 @@ namespace DevExpress.XtraBars.Docking
 
     public enum TabsPosition
     {
-        Bottom, Top, Left, Right
+        Top
     }
 
     public delegate void ActivePanelChangedEventHandler(object sender, ActivePanelChangedEventArgs e);
@@ -148,10 +148,17 @@ namespace DevExpress.XtraBars.Docking
             {
                 return;
             }
-            ActivePanel?.InvalidateCaption();
+            if (ActivePanel != null)
+            {
+                ActivePanel.InvalidateCaption();
+            }
             ActivePanel = panel;
             panel.InvalidateCaption();
-            ActivePanelChanged?.Invoke(this, new ActivePanelChangedEventArgs(panel));
+            var handler = ActivePanelChanged;
+            if (handler != null)
+            {
+                handler(this, new ActivePanelChangedEventArgs(panel));
+            }
         }
 
         // Sees every mouse button press of the application: closes open auto-hide panels when the press is
@@ -264,7 +271,11 @@ namespace DevExpress.XtraBars.Docking
         public DockingStyle SavedDock { get; set; }
         public int SavedIndex { get; set; }
         public TabsPosition TabsPosition { get; set; }
-        public DockPanel ParentPanel => Parent as DockPanel;
+
+        public DockPanel ParentPanel
+        {
+            get { return Parent as DockPanel; }
+        }
 
         internal DockManager Manager { get; set; }
         internal AutoHideContainer AutoHideOwner { get; set; }
@@ -329,14 +340,26 @@ namespace DevExpress.XtraBars.Docking
             }
         }
 
-        internal List<DockPanel> ChildPanels => Controls.OfType<DockPanel>().ToList();
+        internal List<DockPanel> ChildPanels
+        {
+            get { return Controls.OfType<DockPanel>().ToList(); }
+        }
 
-        internal bool IsShown => _visibility != DockVisibility.Hidden && (ChildPanels.Count == 0 || ChildPanels.Exists(p => p.IsShown));
+        internal bool IsShown
+        {
+            get { return _visibility != DockVisibility.Hidden && (ChildPanels.Count == 0 || ChildPanels.Exists(p => p.IsShown)); }
+        }
 
         // A caption bar for a panel holding controls (unless it is a tab), a tab strip for a tabbed panel.
-        private bool HasStrip => ChildPanels.Count == 0 ? !(ParentPanel != null && ParentPanel.Tabbed) : _tabbed;
+        private bool HasStrip
+        {
+            get { return ChildPanels.Count == 0 ? !(ParentPanel != null && ParentPanel.Tabbed) : _tabbed; }
+        }
 
-        private Rectangle StripRect => new Rectangle(0, 0, Width, HasStrip ? StripHeight : 0);
+        private Rectangle StripRect
+        {
+            get { return new Rectangle(0, 0, Width, HasStrip ? StripHeight : 0); }
+        }
 
         // Shows a hidden panel again where it was, makes a tab the active one and opens an auto-hide panel.
         public new void Show()
@@ -349,7 +372,10 @@ namespace DevExpress.XtraBars.Docking
             {
                 ParentPanel.ActiveChild = this;
             }
-            AutoHideOwner?.Open(this);
+            if (AutoHideOwner != null)
+            {
+                AutoHideOwner.Open(this);
+            }
         }
 
         public new void Hide()
@@ -366,7 +392,10 @@ namespace DevExpress.XtraBars.Docking
         internal void InvalidateCaption()
         {
             Invalidate();
-            ParentPanel?.Invalidate();
+            if (ParentPanel != null)
+            {
+                ParentPanel.Invalidate();
+            }
         }
 
         // Brings the visible state of the whole tree this panel belongs to up to date.
@@ -544,7 +573,11 @@ namespace DevExpress.XtraBars.Docking
         private void ClosePanel()
         {
             Visibility = DockVisibility.Hidden;
-            ClosedPanel?.Invoke(this, new DockPanelEventArgs(this));
+            var handler = ClosedPanel;
+            if (handler != null)
+            {
+                handler(this, new DockPanelEventArgs(this));
+            }
         }
     }
 
@@ -565,8 +598,8 @@ namespace DevExpress.XtraBars.Docking
             DoubleBuffered = true;
             ResizeRedraw = true;
             BackColor = Color.FromArgb(40, 40, 40);
-            SizeChanged += (sender, e) => PlaceOpenPanel();
-            LocationChanged += (sender, e) => PlaceOpenPanel();
+            SizeChanged += BoundsChanged;
+            LocationChanged += BoundsChanged;
         }
 
         internal List<DockPanel> Panels { get; } = new List<DockPanel>();
@@ -601,7 +634,10 @@ namespace DevExpress.XtraBars.Docking
             panel.BringToFront();
             panel.PerformLayout();
             Invalidate();
-            panel.Manager?.Activate(panel);
+            if (panel.Manager != null)
+            {
+                panel.Manager.Activate(panel);
+            }
         }
 
         internal void Close()
@@ -644,6 +680,11 @@ namespace DevExpress.XtraBars.Docking
                 : Dock == DockStyle.Left ? new Rectangle(Right, Top, w, Height)
                 : Dock == DockStyle.Top ? new Rectangle(Left, Bottom, Width, h)
                 : new Rectangle(Left, Top - h, Width, h);
+        }
+
+        private void BoundsChanged(object sender, EventArgs e)
+        {
+            PlaceOpenPanel();
         }
 
         protected override void OnControlAdded(ControlEventArgs e)

@@ -12,12 +12,12 @@ namespace DevExpress.XtraBars.Ribbon
 {
     public enum RibbonControlStyle
     {
-        Default, Office2007, Office2010
+        Default, Office2007
     }
 
     public enum RibbonQuickAccessToolbarLocation
     {
-        Default, Above, Below, Hidden
+        Default, Hidden
     }
 
     public class RibbonForm : Form
@@ -66,7 +66,10 @@ namespace DevExpress.XtraBars.Ribbon
             }
         }
 
-        protected int TextWidth(string text) => TextRenderer.MeasureText(text, Font).Width;
+        protected int TextWidth(string text)
+        {
+            return TextRenderer.MeasureText(text, Font).Width;
+        }
 
         protected static void Fill(Graphics g, Color color, Rectangle r)
         {
@@ -96,13 +99,11 @@ namespace DevExpress.XtraBars.Ribbon
         private const int RowHeight = 22;
         private static readonly Color HeaderBack = Color.FromArgb(24, 24, 24);
         private static readonly Color GroupsBack = Color.FromArgb(52, 52, 52);
-        private static readonly Color HoverBack = Color.FromArgb(88, 88, 88);
         private static readonly Color CheckedBack = Color.FromArgb(29, 90, 172);
         private readonly List<KeyValuePair<Rectangle, object>> _hits = new List<KeyValuePair<Rectangle, object>>();
         private bool _minimized;
         private bool _expanded;
         private RibbonPage _selectedPage;
-        private object _hover;
 
         public RibbonControl()
         {
@@ -136,7 +137,10 @@ namespace DevExpress.XtraBars.Ribbon
             }
         }
 
-        private bool GroupsShown => !_minimized || _expanded;
+        private bool GroupsShown
+        {
+            get { return !_minimized || _expanded; }
+        }
 
         public void BeginInit()
         {
@@ -171,9 +175,9 @@ namespace DevExpress.XtraBars.Ribbon
             {
                 var r = new Rectangle(x, 4, TextWidth(page.Text) + 24, HeaderHeight - 4);
                 bool selected = page == _selectedPage && GroupsShown;
-                if (selected || page == _hover)
+                if (selected)
                 {
-                    Fill(g, selected ? GroupsBack : HoverBack, r);
+                    Fill(g, GroupsBack, r);
                 }
                 TextRenderer.DrawText(g, page.Text, Font, r, selected ? Color.Gold : ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
                 _hits.Add(new KeyValuePair<Rectangle, object>(r, page));
@@ -237,15 +241,18 @@ namespace DevExpress.XtraBars.Ribbon
             }
         }
 
-        private int ItemWidth(BarItem item) => TextWidth(item.Caption) + (item is BarCheckItem ? 30 : 14);
+        private int ItemWidth(BarItem item)
+        {
+            return TextWidth(item.Caption) + (item is BarCheckItem ? 30 : 14);
+        }
 
         private void DrawItem(Graphics g, BarItem item, Rectangle r)
         {
             var check = item as BarCheckItem;
             bool isChecked = check != null && check.Checked;
-            if (isChecked || item == _hover)
+            if (isChecked)
             {
-                Fill(g, item == _hover ? HoverBack : CheckedBack, r);
+                Fill(g, CheckedBack, r);
             }
             if (check != null)
             {
@@ -257,26 +264,6 @@ namespace DevExpress.XtraBars.Ribbon
             _hits.Add(new KeyValuePair<Rectangle, object>(r, item));
         }
 
-        private object HitTest(Point p) => _hits.Find(h => h.Key.Contains(p)).Value;
-
-        protected override void OnMouseMove(MouseEventArgs e)
-        {
-            base.OnMouseMove(e);
-            object hit = HitTest(e.Location);
-            if (hit != _hover)
-            {
-                _hover = hit;
-                Invalidate();
-            }
-        }
-
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            base.OnMouseLeave(e);
-            _hover = null;
-            Invalidate();
-        }
-
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
@@ -284,7 +271,7 @@ namespace DevExpress.XtraBars.Ribbon
             {
                 return;
             }
-            object hit = HitTest(e.Location);
+            object hit = _hits.Find(h => h.Key.Contains(e.Location)).Value;
             var page = hit as RibbonPage;
             if (page != null)
             {
@@ -320,7 +307,6 @@ namespace DevExpress.XtraBars.Ribbon
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            bool IsRight(BarItem item) => (item as BarStaticItem)?.Alignment == BarItemLinkAlignment.Right;
             int left = 4;
             int right = Width - 4;
             // Right-aligned items first, so that the others are cut where those begin.
@@ -341,6 +327,12 @@ namespace DevExpress.XtraBars.Ribbon
                 right = IsRight(item) ? r.Left - 4 : right;
                 left = IsRight(item) ? left : r.Right + 4;
             }
+        }
+
+        private static bool IsRight(BarItem item)
+        {
+            var staticItem = item as BarStaticItem;
+            return staticItem != null && staticItem.Alignment == BarItemLinkAlignment.Right;
         }
     }
 }

@@ -11,12 +11,12 @@ namespace DevExpress.Utils
 {
     public enum DefaultBoolean
     {
-        Default, True, False
+        Default, True
     }
 
     public enum HorzAlignment
     {
-        Default, Near, Center, Far
+        Default, Center
     }
 
     public class AppearanceOptions
@@ -43,7 +43,15 @@ namespace DevExpress.Utils
         public Color ForeColor
         {
             get { return _foreColor; }
-            set { _foreColor = value; Changed?.Invoke(this, EventArgs.Empty); }
+            set
+            {
+                _foreColor = value;
+                var handler = Changed;
+                if (handler != null)
+                {
+                    handler(this, EventArgs.Empty);
+                }
+            }
         }
 
         public Color BackColor { get; set; }

@@ -12,22 +12,16 @@ namespace DevExpress.XtraBars
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item)
-        {
-            Item = item;
-        }
-
-        public BarItem Item { get; }
     }
 
     public enum BarItemVisibility
     {
-        Always, Never, OnlyInCustomizing, OnlyInRuntime
+        Always, Never
     }
 
     public enum BarItemLinkAlignment
     {
-        Default, Left, Right
+        Default, Right
     }
 
     // An item shown by links in ribbon groups, page headers or the status bar. Changing what a link shows
@@ -63,12 +57,20 @@ namespace DevExpress.XtraBars
 
         public virtual void PerformClick()
         {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this));
+            var handler = ItemClick;
+            if (handler != null)
+            {
+                handler(this, new ItemClickEventArgs());
+            }
         }
 
         internal void OnChanged()
         {
-            Changed?.Invoke(this, EventArgs.Empty);
+            var handler = Changed;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
     }
 
@@ -94,7 +96,11 @@ namespace DevExpress.XtraBars
                 }
                 _checked = value;
                 OnChanged();
-                CheckedChanged?.Invoke(this, new ItemClickEventArgs(this));
+                var handler = CheckedChanged;
+                if (handler != null)
+                {
+                    handler(this, new ItemClickEventArgs());
+                }
             }
         }
 
@@ -109,13 +115,18 @@ namespace DevExpress.XtraBars
     {
         public BarStaticItem()
         {
-            Appearance.Changed += (sender, e) => OnChanged();
+            Appearance.Changed += AppearanceChanged;
         }
 
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public StringAlignment TextAlignment { get; set; }
         public int Width { get; set; }
         public BarItemLinkAlignment Alignment { get; set; }
+
+        private void AppearanceChanged(object sender, EventArgs e)
+        {
+            OnChanged();
+        }
     }
 
     public class BarSubItem : BarItem

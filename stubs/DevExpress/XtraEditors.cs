@@ -10,8 +10,7 @@ namespace DevExpress.XtraEditors.Controls
     public enum BorderStyles
     {
         Default,
-        NoBorder,
-        Simple
+        NoBorder
     }
 }
 

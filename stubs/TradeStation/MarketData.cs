@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 
 namespace TradeStation.MarketData.Interop
 {
@@ -20,8 +19,6 @@ namespace TradeStation.MarketData.Interop
             Unknown, Connecting, Connected, Offline, Aborted, Resetting, ExitingForUpgrade, InsufficentDiskSpace
         }
     }
-
-    public delegate void ConnectionStatusHandler(object sender, CAL.ConnectionStatus status);
 
     public class Quote
     {
@@ -45,16 +42,14 @@ namespace TradeStation.MarketData.Interop
         public double Last { get; set; }
     }
 
-    public class CALMarketDataProvider : IDisposable
+    public class CALMarketDataProvider
     {
         private readonly object _lock = new object();
         private readonly string _folder;
         private readonly CsvFile _underliersFile;
         private readonly CsvFile _optionsFile;
-        private readonly Timer _timer;
         private List<Quote> _underliers = new List<Quote>();
         private List<OptionQuote> _options = new List<OptionQuote>();
-        private CAL.ConnectionStatus _status;
 
         // The login arguments of the host's service; the stand-in ignores them.
         public CALMarketDataProvider(string userId, string password, bool b)
@@ -64,21 +59,12 @@ namespace TradeStation.MarketData.Interop
                 _folder = Path.Combine(Path.GetDirectoryName(typeof(CALMarketDataProvider).Assembly.Location), "marketdata");
             _underliersFile = new CsvFile(_folder, "underliers.csv");
             _optionsFile = new CsvFile(_folder, "options.csv");
-            _status = Directory.Exists(_folder) ? CAL.ConnectionStatus.Connected : CAL.ConnectionStatus.Offline;
-            _timer = new Timer(state => CheckStatus(), null, 1000, 1000);
         }
-
-        // Raised on the calling thread or on a thread-pool thread (the folder is checked every second).
-        public event ConnectionStatusHandler StatusChanged;
 
         // Connected while the folder exists, Offline otherwise.
         public CAL.ConnectionStatus Status
         {
-            get
-            {
-                CheckStatus();
-                return _status;
-            }
+            get { return Directory.Exists(_folder) ? CAL.ConnectionStatus.Connected : CAL.ConnectionStatus.Offline; }
         }
 
         // The underlier or option with that symbol (case-insensitive), null when unknown.
@@ -94,8 +80,6 @@ namespace TradeStation.MarketData.Interop
             return new Quote
             {
                 Symbol = option.Symbol,
-                Description = string.Format(CultureInfo.InvariantCulture, "{0} {1:MMM d yyyy} {2} {3}",
-                    option.Underlier, option.Expiration, option.Strike, option.IsCall ? "Call" : "Put"),
                 Last = option.Last,
                 Bid = option.Bid,
                 Ask = option.Ask
@@ -118,14 +102,8 @@ namespace TradeStation.MarketData.Interop
                 .OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToList();
         }
 
-        public void Dispose()
-        {
-            _timer.Dispose();
-        }
-
         private void Load()
         {
-            CheckStatus();
             lock (_lock)
             {
                 _underliersFile.Reload(rows => _underliers = rows.Select(r => new Quote
@@ -149,20 +127,6 @@ namespace TradeStation.MarketData.Interop
                     Last = CsvFile.Number(r[8])
                 }).ToList());
             }
-        }
-
-        private void CheckStatus()
-        {
-            var status = Directory.Exists(_folder) ? CAL.ConnectionStatus.Connected : CAL.ConnectionStatus.Offline;
-            lock (_lock)
-            {
-                if (status == _status)
-                    return;
-                _status = status;
-            }
-            var handler = StatusChanged;
-            if (handler != null)
-                handler(this, status);
         }
     }
 }
