@@ -2,9 +2,6 @@ using System;
 
 namespace MarketDataEngine
 {
-    /// <summary>
-    /// Sets × points of graph data: X (price), Y (value) and Z (date, or days ahead) per point.
-    /// </summary>
     public class GraphData
     {
         public GraphData(int sets, int points)
@@ -29,9 +26,7 @@ namespace MarketDataEngine
             Array.Clear(ZData, 0, ZData.Length);
         }
 
-        /// <summary>
-        /// Y of the set at x, interpolated linearly between the set's points (X ascending).
-        /// </summary>
+        // linear between the set's points, which are in ascending X
         public double FindY(float x, int set)
         {
             int first = set * Points;

@@ -4,9 +4,6 @@ using System.Data;
 
 namespace MarketDataEngine
 {
-    /// <summary>
-    /// A named value of a market data field.
-    /// </summary>
     public class NVP
     {
         public NVP(object value)
@@ -34,10 +31,6 @@ namespace MarketDataEngine
 
     public delegate void DataTickEventHandler(DataTickEventArgs e);
 
-    /// <summary>
-    /// Watches fields of symbols' rows in a quotes table (SYMBOL keyed) and raises DataTick when one changes,
-    /// and once with the current values when a symbol is added.
-    /// </summary>
     public class MarketDataReader
     {
         private readonly DataTable _table;

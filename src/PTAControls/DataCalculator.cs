@@ -4,9 +4,6 @@ using OptionsComplex2010;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// Keeps an order's Bid/Ask/Mid current from the quotes in the Options and Underliers tables.
-    /// </summary>
     public class DataCalculator
     {
         private readonly OrderInfo _order;
@@ -47,16 +44,9 @@ namespace PTAControls
         {
             double bid = 0;
             double ask = 0;
-            if (_order.Legs.Count == 0)
-            {
-                AddQuote(_order.Symbol, IsBuy(_order.Side), 1, ref bid, ref ask);
-            }
-            else
-            {
-                double units = Math.Max(1, Math.Abs(_order.Quantity));
-                foreach (OrderInfo.OrderLeg leg in _order.Legs)
-                    AddQuote(leg.Symbol, IsBuy(leg.Side), Math.Abs(leg.Quantity) / units, ref bid, ref ask);
-            }
+            double units = Math.Max(1, Math.Abs(_order.Quantity));
+            foreach (OrderInfo.OrderLeg leg in _order.Legs)
+                AddQuote(leg.Symbol, IsBuy(leg.Side), Math.Abs(leg.Quantity) / units, ref bid, ref ask);
             if (ask < 0)
             {
                 // a net credit (a sale) is quoted at its positive price

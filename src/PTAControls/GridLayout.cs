@@ -5,10 +5,6 @@ using System.Xml.Linq;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// Saves and restores the column order, width and visibility of a control's grids (XML),
-    /// and restores the layout they had when the GridLayout was made.
-    /// </summary>
     public class GridLayout
     {
         private readonly DataGridView[] _grids;

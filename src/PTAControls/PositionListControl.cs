@@ -10,11 +10,6 @@ using OptionsComplex2010;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// The theoretical positions of the current underlier (upper grid) and the legs of the current
-    /// position (lower grid). Owns the live data set of the view, builds the spreads of an option chain
-    /// and the orders of positions and legs.
-    /// </summary>
     public class PositionListControl : DevExpress.XtraEditors.XtraUserControl
     {
         public delegate void PositionListDataChangeEventHandler(object sender, DataColumnChangeEventArgs e);
@@ -22,6 +17,7 @@ namespace PTAControls
         public delegate void PositionListDeleteRow(object sender, DeleteRowEventArg e);
 
         private static readonly Brush ButtonBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
+        private static readonly HashSet<Control> RefreshPending = new HashSet<Control>();
         private static readonly string[] SupportedSpreads = { "Single", "Straddle", "Strangle", "Butterfly", "Ratio Spread 1x2" };
         private static readonly string[,] SpreadNames =
         {
@@ -38,7 +34,6 @@ namespace PTAControls
         private readonly GridLayout _layout;
         private string _underlier = "";
         private bool _canSelectLegs = true;
-        private bool _refreshPending;
 
         public PositionListControl()
         {
@@ -69,7 +64,10 @@ namespace PTAControls
             AddButton(_legsGrid, "Delete");
             _legsGrid.DataSource = _legsView;
 
-            var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, BackColor = Color.FromArgb(48, 48, 48) };
+            var split = new SplitContainer();
+            split.Dock = DockStyle.Fill;
+            split.Orientation = Orientation.Horizontal;
+            split.BackColor = Color.FromArgb(48, 48, 48);
             split.Panel1.Controls.Add(_positionsGrid);
             split.Panel2.Controls.Add(_legsGrid);
             Controls.Add(split);
@@ -79,7 +77,7 @@ namespace PTAControls
             _legsGrid.CellFormatting += GridCellFormatting;
             _positionsGrid.CellContentClick += GridCellContentClick;
             _legsGrid.CellContentClick += GridCellContentClick;
-            _positionsGrid.CurrentCellChanged += (sender, e) => ShowLegs();
+            _positionsGrid.CurrentCellChanged += PositionsGridCurrentCellChanged;
             _dataSet.Positions.ColumnChanged += PositionsColumnChanged;
             _dataSet.Legs.ColumnChanged += PositionsColumnChanged;
             _dataSet.Options.RowChanged += QuotesRowChanged;
@@ -156,19 +154,9 @@ namespace PTAControls
                     double strike = strikes[i];
                     double up = i + 1 < strikes.Count ? strikes[i + 1] : double.NaN;
                     double down = i > 0 ? strikes[i - 1] : double.NaN;
-                    Spread Make(int side, PositionsDataSet.OptionsRow[] rows, params int[] quantities)
-                    {
-                        if (rows.Any(r => r == null))
-                            return null;
-                        var spread = new Spread
-                        {
-                            USymbol = symbol,
-                            Description = string.Format(CultureInfo.InvariantCulture, "{0} {1:ddMMMyy} {2:0.##} {3}", symbol, expiration.Key, strike, SpreadNames[shape, side])
-                        };
-                        for (int leg = 0; leg < rows.Length; leg++)
-                            spread.AddLeg(rows[leg].SYMBOL, quantities[leg], (rows[leg].BID + rows[leg].ASK) / 2);
-                        return spread;
-                    }
+                    string name = string.Format(CultureInfo.InvariantCulture, "{0} {1:ddMMMyy} {2:0.##} ", symbol, expiration.Key, strike);
+                    string callName = name + SpreadNames[shape, 0];
+                    string putName = name + SpreadNames[shape, 1];
                     var c = Find(calls, strike);
                     var p = Find(puts, strike);
                     Spread call;
@@ -176,24 +164,24 @@ namespace PTAControls
                     switch (shape)
                     {
                         case 0:
-                            call = Make(0, new[] { c }, 1);
-                            put = Make(1, new[] { p }, 1);
+                            call = MakeSpread(symbol, callName, new[] { c }, 1);
+                            put = MakeSpread(symbol, putName, new[] { p }, 1);
                             break;
                         case 1:
-                            call = Make(0, new[] { c, p }, 1, 1);
-                            put = Make(1, new[] { c, p }, -1, -1);
+                            call = MakeSpread(symbol, callName, new[] { c, p }, 1, 1);
+                            put = MakeSpread(symbol, putName, new[] { c, p }, -1, -1);
                             break;
                         case 2:
-                            call = Make(0, new[] { p, Find(calls, up) }, 1, 1);
-                            put = Make(1, new[] { p, Find(calls, up) }, -1, -1);
+                            call = MakeSpread(symbol, callName, new[] { p, Find(calls, up) }, 1, 1);
+                            put = MakeSpread(symbol, putName, new[] { p, Find(calls, up) }, -1, -1);
                             break;
                         case 3:
-                            call = Make(0, new[] { Find(calls, down), c, Find(calls, up) }, 1, -2, 1);
-                            put = Make(1, new[] { Find(puts, down), p, Find(puts, up) }, 1, -2, 1);
+                            call = MakeSpread(symbol, callName, new[] { Find(calls, down), c, Find(calls, up) }, 1, -2, 1);
+                            put = MakeSpread(symbol, putName, new[] { Find(puts, down), p, Find(puts, up) }, 1, -2, 1);
                             break;
                         default:
-                            call = Make(0, new[] { c, Find(calls, up) }, 1, -2);
-                            put = Make(1, new[] { p, Find(puts, down) }, 1, -2);
+                            call = MakeSpread(symbol, callName, new[] { c, Find(calls, up) }, 1, -2);
+                            put = MakeSpread(symbol, putName, new[] { p, Find(puts, down) }, 1, -2);
                             break;
                     }
                     if (call == null && put == null)
@@ -293,22 +281,20 @@ namespace PTAControls
 
         internal static DataGridView CreateGrid(string name)
         {
-            var grid = new DataGridView
-            {
-                Name = name,
-                Dock = DockStyle.Fill,
-                AutoGenerateColumns = false,
-                AllowUserToAddRows = false,
-                AllowUserToDeleteRows = false,
-                AllowUserToResizeRows = false,
-                RowHeadersVisible = false,
-                MultiSelect = false,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect,
-                BackgroundColor = Color.Black,
-                GridColor = Color.FromArgb(64, 64, 64),
-                BorderStyle = BorderStyle.None,
-                EnableHeadersVisualStyles = false
-            };
+            var grid = new DataGridView();
+            grid.Name = name;
+            grid.Dock = DockStyle.Fill;
+            grid.AutoGenerateColumns = false;
+            grid.AllowUserToAddRows = false;
+            grid.AllowUserToDeleteRows = false;
+            grid.AllowUserToResizeRows = false;
+            grid.RowHeadersVisible = false;
+            grid.MultiSelect = false;
+            grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            grid.BackgroundColor = Color.Black;
+            grid.GridColor = Color.FromArgb(64, 64, 64);
+            grid.BorderStyle = BorderStyle.None;
+            grid.EnableHeadersVisualStyles = false;
             grid.DefaultCellStyle.BackColor = Color.Black;
             grid.DefaultCellStyle.ForeColor = Color.White;
             grid.DefaultCellStyle.SelectionBackColor = Color.FromArgb(40, 60, 100);
@@ -316,30 +302,10 @@ namespace PTAControls
             grid.ColumnHeadersDefaultCellStyle.BackColor = Color.FromArgb(32, 32, 32);
             grid.ColumnHeadersDefaultCellStyle.ForeColor = Color.Silver;
             grid.ColumnHeadersDefaultCellStyle.SelectionBackColor = Color.FromArgb(32, 32, 32);
-            grid.CurrentCellDirtyStateChanged += (sender, e) =>
-            {
-                if (grid.CurrentCell is DataGridViewCheckBoxCell)
-                    grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
-            };
-            grid.CellMouseUp += (sender, e) =>
-            {
-                if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn)
-                    grid.EndEdit();
-            };
-            grid.DataError += (sender, e) => e.ThrowException = false;
-            grid.CellPainting += (sender, e) =>
-            {
-                var button = e.RowIndex < 0 || e.ColumnIndex < 0 ? null : grid.Columns[e.ColumnIndex] as DataGridViewButtonColumn;
-                if (button == null)
-                    return;
-                var box = new Rectangle(e.CellBounds.X + 2, e.CellBounds.Y + 2, e.CellBounds.Width - 5, e.CellBounds.Height - 5);
-                e.Graphics.FillRectangle(Brushes.Black, e.CellBounds);
-                e.Paint(e.CellBounds, DataGridViewPaintParts.Border);
-                e.Graphics.FillRectangle(ButtonBrush, box);
-                e.Graphics.DrawRectangle(Pens.Gray, box);
-                TextRenderer.DrawText(e.Graphics, button.Text, e.CellStyle.Font, box, Color.White);
-                e.Handled = true;
-            };
+            grid.CurrentCellDirtyStateChanged += GridCurrentCellDirtyStateChanged;
+            grid.CellMouseUp += GridCellMouseUp;
+            grid.DataError += GridDataError;
+            grid.CellPainting += GridCellPainting;
             return grid;
         }
 
@@ -371,7 +337,7 @@ namespace PTAControls
             return column + " = '" + (value ?? "").Replace("'", "''") + "'";
         }
 
-        /// <summary>Current mid of an option (or of an underlier, contract size 1); NaN when not loaded.</summary>
+        // NaN when the symbol is not loaded; an underlier's contract size is 1
         internal static double GetMid(PositionsDataSet dataSet, string symbol, out int contractSize)
         {
             var option = dataSet.GetOptionBySymbol(symbol);
@@ -387,9 +353,65 @@ namespace PTAControls
             return underlier.BID + underlier.ASK > 0 ? (underlier.BID + underlier.ASK) / 2 : underlier.LAST;
         }
 
+        internal static void InvalidateLater(Control owner, params DataGridView[] grids)
+        {
+            if (!owner.IsHandleCreated || !RefreshPending.Add(owner))
+                return;
+            owner.BeginInvoke((MethodInvoker)delegate
+            {
+                RefreshPending.Remove(owner);
+                foreach (var grid in grids)
+                    grid.Invalidate();
+            });
+        }
+
         #endregion
 
         #region Private members
+
+        private static void GridCurrentCellDirtyStateChanged(object sender, EventArgs e)
+        {
+            var grid = (DataGridView)sender;
+            if (grid.CurrentCell is DataGridViewCheckBoxCell)
+                grid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+        }
+
+        private static void GridCellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            var grid = (DataGridView)sender;
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && grid.Columns[e.ColumnIndex] is DataGridViewCheckBoxColumn)
+                grid.EndEdit();
+        }
+
+        private static void GridDataError(object sender, DataGridViewDataErrorEventArgs e)
+        {
+            e.ThrowException = false;
+        }
+
+        private static void GridCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        {
+            var grid = (DataGridView)sender;
+            var button = e.RowIndex < 0 || e.ColumnIndex < 0 ? null : grid.Columns[e.ColumnIndex] as DataGridViewButtonColumn;
+            if (button == null)
+                return;
+            var box = new Rectangle(e.CellBounds.X + 2, e.CellBounds.Y + 2, e.CellBounds.Width - 5, e.CellBounds.Height - 5);
+            e.Graphics.FillRectangle(Brushes.Black, e.CellBounds);
+            e.Paint(e.CellBounds, DataGridViewPaintParts.Border);
+            e.Graphics.FillRectangle(ButtonBrush, box);
+            e.Graphics.DrawRectangle(Pens.Gray, box);
+            TextRenderer.DrawText(e.Graphics, button.Text, e.CellStyle.Font, box, Color.White);
+            e.Handled = true;
+        }
+
+        private static Spread MakeSpread(string symbol, string description, PositionsDataSet.OptionsRow[] rows, params int[] quantities)
+        {
+            if (rows.Any(r => r == null))
+                return null;
+            var spread = new Spread { USymbol = symbol, Description = description };
+            for (int leg = 0; leg < rows.Length; leg++)
+                spread.AddLeg(rows[leg].SYMBOL, quantities[leg], (rows[leg].BID + rows[leg].ASK) / 2);
+            return spread;
+        }
 
         private static bool IsQuarterly(DateTime date)
         {
@@ -438,29 +460,21 @@ namespace PTAControls
                 _legsView.RowFilter = filter;
         }
 
-        private void RefreshValues()
+        private void PositionsGridCurrentCellChanged(object sender, EventArgs e)
         {
-            if (_refreshPending || !IsHandleCreated)
-                return;
-            _refreshPending = true;
-            BeginInvoke((MethodInvoker)delegate
-            {
-                _refreshPending = false;
-                _positionsGrid.Invalidate();
-                _legsGrid.Invalidate();
-            });
+            ShowLegs();
         }
 
         private void QuotesRowChanged(object sender, DataRowChangeEventArgs e)
         {
-            RefreshValues();
+            InvalidateLater(this, _positionsGrid, _legsGrid);
         }
 
         private void PositionsColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             if (e.Row.RowState == DataRowState.Detached || (e.Column.ColumnName != "SELECTED" && e.Column.ColumnName != "QUANTITY"))
                 return;
-            RefreshValues();
+            InvalidateLater(this, _positionsGrid, _legsGrid);
             var handler = PositionListDataChanged;
             if (handler != null)
                 handler(this, e);
@@ -528,25 +542,21 @@ namespace PTAControls
             var legs = single == null ? position.GetLegsRows() : new[] { single };
             if (legs.Length == 0)
                 return;
-            var order = new OrderInfo(_dataSet)
-            {
-                BaseSymbol = position.USYMBOL,
-                ShortDescription = single == null ? position.DESCRIPTION : single.SYMBOL,
-                Quantity = Math.Abs(single == null ? position.QUANTITY : single.QUANTITY * position.QUANTITY),
-                Symbol = legs[0].SYMBOL
-            };
+            var order = new OrderInfo(_dataSet);
+            order.BaseSymbol = position.USYMBOL;
+            order.ShortDescription = single == null ? position.DESCRIPTION : single.SYMBOL;
+            order.Quantity = Math.Abs(single == null ? position.QUANTITY : single.QUANTITY * position.QUANTITY);
+            order.Symbol = legs[0].SYMBOL;
             foreach (var leg in legs)
             {
                 int quantity = leg.QUANTITY * position.QUANTITY;
                 var option = _dataSet.GetOptionBySymbol(leg.SYMBOL);
-                var orderLeg = new OrderInfo.OrderLeg
-                {
-                    Side = quantity >= 0 ? Side.LONG : Side.SHORT,
-                    Quantity = Math.Abs(quantity),
-                    Symbol = leg.SYMBOL,
-                    BaseSymbol = position.USYMBOL,
-                    Instrument = option == null ? InstrumentType.Equity : InstrumentType.Option
-                };
+                var orderLeg = new OrderInfo.OrderLeg();
+                orderLeg.Side = quantity >= 0 ? Side.LONG : Side.SHORT;
+                orderLeg.Quantity = Math.Abs(quantity);
+                orderLeg.Symbol = leg.SYMBOL;
+                orderLeg.BaseSymbol = position.USYMBOL;
+                orderLeg.Instrument = option == null ? InstrumentType.Equity : InstrumentType.Option;
                 if (option != null)
                 {
                     orderLeg.ExpirationDate = option.EXPIRATION;

@@ -3,10 +3,6 @@ using System.Data;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// Typed data set of the analyzer: the loaded underliers and option chains, the theoretical
-    /// positions with their legs, the real positions and the trading accounts.
-    /// </summary>
     public class PositionsDataSet : DataSet
     {
         public PositionsDataSet()
@@ -61,7 +57,7 @@ namespace PTAControls
             return symbol == null ? null : (UnderliersRow)Underliers.Rows.Find(symbol);
         }
 
-        private static DataColumn AddColumn(DataTable table, string name, Type type, object defaultValue)
+        internal static DataColumn AddColumn(DataTable table, string name, Type type, object defaultValue)
         {
             var column = table.Columns.Add(name, type);
             if (defaultValue != null)

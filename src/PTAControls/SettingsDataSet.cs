@@ -4,9 +4,6 @@ using System.Drawing;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// Typed data set of the analyzer's settings: one row, every column with its default.
-    /// </summary>
     public class SettingsDataSet : DataSet
     {
         public SettingsDataSet()
@@ -25,39 +22,32 @@ namespace PTAControls
             public SettingsDataTable()
             {
                 TableName = "Settings";
-                Add("CurrentSpreadType", typeof(string), "Single");
-                Add("WorkspaceSaveOnExit", typeof(bool), true);
-                Add("ShowRealPositionsForAccount", typeof(string), "");
-                Add("ShowFlatRealPositions", typeof(bool), false);
-                Add("ShowWeekleys", typeof(bool), true);
-                Add("ShowQuarterlys", typeof(bool), true);
-                Add("ProximityOnStrikes", typeof(int), 10);
-                Add("ProximityOnExpirations", typeof(int), 4);
-                Add("PricingModel", typeof(int), (int)PricingModelId.BlackScholes);
-                Add("InterestRateFixedValue", typeof(double), 5.0);
-                Add("UpdateRate", typeof(int), 1000);
-                Add("GraphType", typeof(int), (int)ChartTypeId.ProfitLoss);
-                Add("OptVolatilityType", typeof(int), (int)OptionVolatilityTypeId.Implied);
-                Add("OptVolatilityFixedValue", typeof(double), 30.0);
-                Add("OptVolatilityTrimValue", typeof(double), 0.0);
-                Add("XShift", typeof(double), 0.0);
-                Add("XZoom", typeof(double), 20.0);
-                Add("NumPlots", typeof(int), 3);
-                Add("Plot1Color", typeof(int), Color.White.ToArgb());
-                Add("Plot2Color", typeof(int), Color.Yellow.ToArgb());
-                Add("Plot3Color", typeof(int), Color.LightGreen.ToArgb());
-                Add("Plot4Color", typeof(int), Color.Cyan.ToArgb());
-                Add("GraphPositionsOfType", typeof(int), (int)GraphPositionsType.All);
-                Add("ShowCrossPoints", typeof(bool), true);
-                Add("ShowProbabilityCone", typeof(bool), true);
-                Add("SliceHandlerState", typeof(byte[]), null);
-            }
-
-            private void Add(string name, Type type, object defaultValue)
-            {
-                var column = Columns.Add(name, type);
-                if (defaultValue != null)
-                    column.DefaultValue = defaultValue;
+                PositionsDataSet.AddColumn(this, "CurrentSpreadType", typeof(string), "Single");
+                PositionsDataSet.AddColumn(this, "WorkspaceSaveOnExit", typeof(bool), true);
+                PositionsDataSet.AddColumn(this, "ShowRealPositionsForAccount", typeof(string), "");
+                PositionsDataSet.AddColumn(this, "ShowFlatRealPositions", typeof(bool), false);
+                PositionsDataSet.AddColumn(this, "ShowWeekleys", typeof(bool), true);
+                PositionsDataSet.AddColumn(this, "ShowQuarterlys", typeof(bool), true);
+                PositionsDataSet.AddColumn(this, "ProximityOnStrikes", typeof(int), 10);
+                PositionsDataSet.AddColumn(this, "ProximityOnExpirations", typeof(int), 4);
+                PositionsDataSet.AddColumn(this, "PricingModel", typeof(int), (int)PricingModelId.BlackScholes);
+                PositionsDataSet.AddColumn(this, "InterestRateFixedValue", typeof(double), 5.0);
+                PositionsDataSet.AddColumn(this, "UpdateRate", typeof(int), 1000);
+                PositionsDataSet.AddColumn(this, "GraphType", typeof(int), (int)ChartTypeId.ProfitLoss);
+                PositionsDataSet.AddColumn(this, "OptVolatilityType", typeof(int), (int)OptionVolatilityTypeId.Implied);
+                PositionsDataSet.AddColumn(this, "OptVolatilityFixedValue", typeof(double), 30.0);
+                PositionsDataSet.AddColumn(this, "OptVolatilityTrimValue", typeof(double), 0.0);
+                PositionsDataSet.AddColumn(this, "XShift", typeof(double), 0.0);
+                PositionsDataSet.AddColumn(this, "XZoom", typeof(double), 20.0);
+                PositionsDataSet.AddColumn(this, "NumPlots", typeof(int), 3);
+                PositionsDataSet.AddColumn(this, "Plot1Color", typeof(int), Color.White.ToArgb());
+                PositionsDataSet.AddColumn(this, "Plot2Color", typeof(int), Color.Yellow.ToArgb());
+                PositionsDataSet.AddColumn(this, "Plot3Color", typeof(int), Color.LightGreen.ToArgb());
+                PositionsDataSet.AddColumn(this, "Plot4Color", typeof(int), Color.Cyan.ToArgb());
+                PositionsDataSet.AddColumn(this, "GraphPositionsOfType", typeof(int), (int)GraphPositionsType.All);
+                PositionsDataSet.AddColumn(this, "ShowCrossPoints", typeof(bool), true);
+                PositionsDataSet.AddColumn(this, "ShowProbabilityCone", typeof(bool), true);
+                PositionsDataSet.AddColumn(this, "SliceHandlerState", typeof(byte[]), null);
             }
 
             public SettingsRow this[int index]

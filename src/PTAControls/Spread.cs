@@ -23,7 +23,11 @@ namespace PTAControls
 
         public void AddLeg(string symbol, int quantity, double price)
         {
-            Legs.Add(new Leg { Symbol = symbol, Quantity = quantity, Price = price });
+            var leg = new Leg();
+            leg.Symbol = symbol;
+            leg.Quantity = quantity;
+            leg.Price = price;
+            Legs.Add(leg);
         }
     }
 

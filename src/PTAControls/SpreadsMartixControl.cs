@@ -32,7 +32,6 @@ namespace PTAControls
         private PositionsDataSet _dataSet;
         private double _underlyingPrice;
         private int _nearestRow = -1;
-        private bool _refreshPending;
 
         public SpreadsMartixControl()
         {
@@ -181,14 +180,7 @@ namespace PTAControls
 
         private void OptionsRowChanged(object sender, DataRowChangeEventArgs e)
         {
-            if (_refreshPending || !IsHandleCreated)
-                return;
-            _refreshPending = true;
-            BeginInvoke((MethodInvoker)delegate
-            {
-                _refreshPending = false;
-                _grid.Invalidate();
-            });
+            PositionListControl.InvalidateLater(this, _grid);
         }
 
         #endregion

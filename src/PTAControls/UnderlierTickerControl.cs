@@ -4,10 +4,6 @@ using System.Windows.Forms;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// A one-row strip with the current underlier's symbol, description and quote, bound to its row
-    /// of the Underliers table, so it updates whenever the row changes.
-    /// </summary>
     public class UnderlierTickerControl : DevExpress.XtraEditors.XtraUserControl
     {
         private readonly DataGridView _grid;

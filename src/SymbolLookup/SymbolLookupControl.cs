@@ -9,10 +9,6 @@ using TradeStation.MarketData.Interop;
 
 namespace SymbolLookup
 {
-    /// <summary>
-    /// A symbol box: typing offers the recent symbols and the market data's symbols starting with the
-    /// text; Enter or picking an item raises NewSymbol and remembers the symbol in SymbolsFile.
-    /// </summary>
     public class SymbolLookupControl : DevExpress.XtraEditors.XtraUserControl
     {
         private const int MaxRecent = 20;
@@ -24,18 +20,16 @@ namespace SymbolLookup
         public SymbolLookupControl()
         {
             BackColor = Color.Black;
-            _combo = new ComboBox
-            {
-                Dock = DockStyle.Fill,
-                DropDownStyle = ComboBoxStyle.DropDown,
-                BackColor = Color.FromArgb(32, 32, 32),
-                ForeColor = Color.White,
-                MaxDropDownItems = 15
-            };
-            _combo.KeyPress += (sender, e) => e.KeyChar = char.ToUpperInvariant(e.KeyChar);
+            _combo = new ComboBox();
+            _combo.Dock = DockStyle.Fill;
+            _combo.DropDownStyle = ComboBoxStyle.DropDown;
+            _combo.BackColor = Color.FromArgb(32, 32, 32);
+            _combo.ForeColor = Color.White;
+            _combo.MaxDropDownItems = 15;
+            _combo.KeyPress += ComboKeyPress;
             _combo.KeyDown += ComboKeyDown;
-            _combo.TextUpdate += (sender, e) => FillItems(_combo.Text);
-            _combo.SelectionChangeCommitted += (sender, e) => Submit(_combo.SelectedItem as string);
+            _combo.TextUpdate += ComboTextUpdate;
+            _combo.SelectionChangeCommitted += ComboSelectionChangeCommitted;
             Controls.Add(_combo);
             Height = _combo.Height;
         }
@@ -71,6 +65,11 @@ namespace SymbolLookup
             }
         }
 
+        private void ComboKeyPress(object sender, KeyPressEventArgs e)
+        {
+            e.KeyChar = char.ToUpperInvariant(e.KeyChar);
+        }
+
         private void ComboKeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Enter)
@@ -79,6 +78,16 @@ namespace SymbolLookup
             e.SuppressKeyPress = true;
             _combo.DroppedDown = false;
             Submit(_combo.Text);
+        }
+
+        private void ComboTextUpdate(object sender, EventArgs e)
+        {
+            FillItems(_combo.Text);
+        }
+
+        private void ComboSelectionChangeCommitted(object sender, EventArgs e)
+        {
+            Submit(_combo.SelectedItem as string);
         }
 
         private void Submit(string text)

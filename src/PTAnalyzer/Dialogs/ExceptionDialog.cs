@@ -4,16 +4,16 @@ using System.Windows.Forms;
 
 namespace PTAnalyzer.Dialogs
 {
-    /// <summary>
-    /// Shows an unhandled exception's text with an OK button.
-    /// </summary>
     public class ExceptionDialog : Form
     {
         private readonly TextBox _text = new TextBox();
 
         public ExceptionDialog()
         {
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+            var ok = new Button();
+            ok.Text = "OK";
+            ok.DialogResult = DialogResult.OK;
+            ok.Dock = DockStyle.Bottom;
             _text.Multiline = true;
             _text.ReadOnly = true;
             _text.ScrollBars = ScrollBars.Both;

@@ -8,9 +8,6 @@ namespace PTAnalyzer.Interops
         [DllImport("user32.dll")]
         public static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
-        /// <summary>
-        /// The host's crash recorder: records the exception pointers of the failing thread.
-        /// </summary>
         [DllImport("TSCrashRecorder.dll")]
         public static extern bool TSRecordExceptionInfoEx(IntPtr exceptionPointers, bool terminate);
     }
