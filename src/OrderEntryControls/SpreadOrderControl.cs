@@ -168,7 +168,12 @@ namespace OrderEntryControls
         {
             var spread = _model.Spread;
             spread.Account = _account.SelectedItem as string;
-            spread.Quantity = (spread.Quantity < 0 ? -1 : 1) * (int)_quantity.Value;
+            int quantity = (int)_quantity.Value;
+            int units = Math.Max(1, Math.Abs(spread.Quantity));
+            // the bar's quantity is the number of spreads: each leg keeps its ratio to it
+            foreach (PTAControls.OrderInfo.OrderLeg leg in spread.Legs)
+                leg.Quantity = leg.Quantity / units * quantity;
+            spread.Quantity = (spread.Quantity < 0 ? -1 : 1) * quantity;
             spread.Type = _type.SelectedItem as string;
             spread.LimitPrice = (double)_limit.Value;
             spread.StopPrice = (double)_stop.Value;

@@ -17,7 +17,6 @@ namespace PTAControls
         public delegate void PositionListDeleteRow(object sender, DeleteRowEventArg e);
 
         private static readonly Brush ButtonBrush = new SolidBrush(Color.FromArgb(48, 48, 48));
-        private static readonly HashSet<Control> RefreshPending = new HashSet<Control>();
         private static readonly string[] SupportedSpreads = { "Single", "Straddle", "Strangle", "Butterfly", "Ratio Spread 1x2" };
         private static readonly string[,] SpreadNames =
         {
@@ -353,18 +352,6 @@ namespace PTAControls
             return underlier.BID + underlier.ASK > 0 ? (underlier.BID + underlier.ASK) / 2 : underlier.LAST;
         }
 
-        internal static void InvalidateLater(Control owner, params DataGridView[] grids)
-        {
-            if (!owner.IsHandleCreated || !RefreshPending.Add(owner))
-                return;
-            owner.BeginInvoke((MethodInvoker)delegate
-            {
-                RefreshPending.Remove(owner);
-                foreach (var grid in grids)
-                    grid.Invalidate();
-            });
-        }
-
         #endregion
 
         #region Private members
@@ -467,14 +454,16 @@ namespace PTAControls
 
         private void QuotesRowChanged(object sender, DataRowChangeEventArgs e)
         {
-            InvalidateLater(this, _positionsGrid, _legsGrid);
+            _positionsGrid.Invalidate();
+            _legsGrid.Invalidate();
         }
 
         private void PositionsColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             if (e.Row.RowState == DataRowState.Detached || (e.Column.ColumnName != "SELECTED" && e.Column.ColumnName != "QUANTITY"))
                 return;
-            InvalidateLater(this, _positionsGrid, _legsGrid);
+            _positionsGrid.Invalidate();
+            _legsGrid.Invalidate();
             var handler = PositionListDataChanged;
             if (handler != null)
                 handler(this, e);

@@ -130,7 +130,8 @@ namespace PTAControls
         private void RealPositionsColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             var handler = RealPositionListDataChanged;
-            if (handler != null && e.Row.RowState != DataRowState.Detached && e.Column.ColumnName == "RP_SELECTED")
+            if (handler != null && e.Row.RowState != DataRowState.Detached
+                && (e.Column.ColumnName == "RP_SELECTED" || (e.Column.ColumnName == "RP_Quantity" && (bool)e.Row["RP_SELECTED"])))
                 handler(this, e);
         }
 

@@ -32,6 +32,7 @@ namespace PTAControls
         private PositionsDataSet _dataSet;
         private double _underlyingPrice;
         private int _nearestRow = -1;
+        private string _layoutFile;
 
         public SpreadsMartixControl()
         {
@@ -98,6 +99,8 @@ namespace PTAControls
             foreach (var expiration in expirations)
                 AddColumn("P" + expiration.ToString("yyyyMMdd"), expiration.ToString("dd MMM yy", CultureInfo.InvariantCulture) + " Put", expiration);
             _grid.RowCount = _containers.Count;
+            if (_layoutFile != null)
+                new GridLayout(_grid).Restore(_layoutFile);
             _nearestRow = -2;
             UnderlyingPrice = _underlyingPrice;
             if (_nearestRow >= 0 && _grid.IsHandleCreated)
@@ -109,13 +112,16 @@ namespace PTAControls
             new GridLayout(_grid).Save(file);
         }
 
+        // the columns are those of the chain: the layout is applied again each time SetSpreads makes them
         public void RestoreLayout(string file)
         {
+            _layoutFile = file;
             new GridLayout(_grid).Restore(file);
         }
 
         public void RestoreDefaultLayout()
         {
+            _layoutFile = null;
             SetSpreads(_containers);
         }
 
@@ -180,7 +186,7 @@ namespace PTAControls
 
         private void OptionsRowChanged(object sender, DataRowChangeEventArgs e)
         {
-            PositionListControl.InvalidateLater(this, _grid);
+            _grid.Invalidate();
         }
 
         #endregion

@@ -189,6 +189,7 @@ namespace PTAnalyzer
             _testDataSet.Clear();
             _testDataSet.Merge(dataSet);
             _dataSet.Merge(dataSet);
+            OrderManager.MaintainRealPositionsInstrumentsData();
             var underlier = dataSet.Underliers.FirstOrDefault();
             if (underlier != null)
             {

@@ -345,7 +345,11 @@ namespace TradeStation.Domain.OX.Managed
                 _positionsFile.Reload(ReadPositions);
                 var reset = Reset;
                 if (accountsChanged && _timer != null && reset != null)
+                {
                     reset(this, EventArgs.Empty);
+                    // as the host's server does, the positions are delivered again after a reset
+                    _positions.Value = new Dictionary<string, PositionInfo>(_positions.Value);
+                }
             }
             finally
             {

@@ -793,7 +793,7 @@ namespace PTAnalyzer
         {
             SliceData slicec = new SliceData();
             slicec.uprice = e.XGraph;
-            PTAControls.Spread[] spreads = positionListControl1.GetSelectedVisibleSpreads(false);
+            PTAControls.Spread[] spreads = getSpreadsToGraph();
             m_GAModel.CalculatePriceSlice(spreads, slicec, DateTime.Now);
             gsh.UpdateSlice(e.Index, slicec);
         }
@@ -894,6 +894,7 @@ namespace PTAnalyzer
             positionListControl1.RestoreDefaultLayout();
             underlierTickerControl1.RestoreDefaultLayout();
             realPositionsListControl1.RestoreDefaultLayout();
+            SetPanelsState();
          }
          catch (Exception)
          {
@@ -1445,6 +1446,7 @@ namespace PTAnalyzer
             if (MessageBox.Show(ChangeLayoutMessage, "Load Last Saved", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
             {
                 RestoreWorkspace();
+                SetPanelsState();
             }
         }
 
