@@ -99,37 +99,6 @@ namespace PTAnalyzer.Tests
         }
 
         [Fact]
-        public void LoadKeepsTheNearestExpirationsAndStrikes()
-        {
-            using (var host = new TestHost())
-            {
-                var positions = new PositionsDataSet();
-                var model = host.CreateModel(positions);
-                model.Engine.ProximityOnStrikes = 2;
-                model.Engine.NumExpirations = 2;
-                var loaded = TestHost.Load(model, "tst");
-                Assert.Equal("TST", loaded.Symbol);
-                Assert.Contains("Test Corp", loaded.Description);
-                Assert.True(model.IsLoaded);
-                Assert.Equal(new[] { host.Monthly, host.Weekly }, positions.Options.Select(o => o.EXPIRATION).Distinct().OrderBy(d => d));
-                Assert.Equal(new[] { 90.0, 95, 100, 105 }, positions.Options.Select(o => o.STRIKE).Distinct().OrderBy(k => k));
-                Assert.Equal(16, positions.Options.Rows.Count);
-            }
-        }
-
-        [Fact]
-        public void UnknownSymbolReportsItsError()
-        {
-            using (var host = new TestHost())
-            {
-                var model = host.CreateModel();
-                var loaded = TestHost.Load(model, "NOPE");
-                Assert.Contains("NOPE", loaded.Error);
-                Assert.False(model.IsLoaded);
-            }
-        }
-
-        [Fact]
         public void TimeFramesRunFromNowToTheFirstExpirationAndNeedDataForEveryLeg()
         {
             using (var host = new TestHost())

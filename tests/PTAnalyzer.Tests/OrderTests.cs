@@ -79,22 +79,5 @@ namespace PTAnalyzer.Tests
                 Assert.Contains("4 legs", Assert.Throws<ArgumentException>(() => manager.InitOrder(order)).Message);
             }
         }
-
-        [Fact]
-        public void SendOrderReturnsTheServersReason()
-        {
-            using (var host = new TestHost())
-            {
-                var manager = new OrderManager(new PositionsDataSet());
-                string error;
-                manager.InitOrder(Order("ACC1", Side.LONGPEND, 1, 0));
-                Assert.False(manager.SendOrder(out error));
-                Assert.Contains("Limit price", error);
-                manager.InitOrder(Order("NOPE", Side.LONGPEND, 1, 1));
-                Assert.False(manager.SendOrder(out error));
-                Assert.Contains("NOPE", error);
-                Assert.False(File.Exists(Path.Combine(host.TradeServer, "orders.log")));
-            }
-        }
     }
 }

@@ -44,6 +44,34 @@ namespace PTAnalyzer.Tests
         {
             control.Text = text;
             Raise(control, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Raise(control, "OnKeyPress", new KeyPressEventArgs('\r'));
+        }
+
+        /// <summary>Runs the action while the modal dialog it opens is answered with its first button; returns the dialog's message.</summary>
+        public static string AnswerDialog(Action action)
+        {
+            string shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                var message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                shown = message == null ? First<TextBox>(dialog).Text : (string)message.GetValue(dialog);
+                First<Button>(dialog).PerformClick();
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+            }
+            return shown;
         }
 
         public static bool Pump(Func<bool> done, int rounds = 500)

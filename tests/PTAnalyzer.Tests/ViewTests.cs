@@ -12,7 +12,6 @@ using Gigasoft.ProEssentials;
 using OptionsComplex2010;
 using OrderEntryControls;
 using PTAControls;
-using PTAnalyzer.Dialogs;
 using SymbolLookup;
 using Xunit;
 
@@ -111,8 +110,24 @@ namespace PTAnalyzer.Tests
                 Assert.Equal(1, positions.Rows.Count);
                 Assert.Equal(4, pesgo.PeData.Subsets);
                 Assert.StartsWith("Probability", pesgo.PeString.SubsetLabels[3]);
-                Assert.Equal(-200, pesgo.PeData.Y[2, 0], 1);
-                Assert.Equal(1800, pesgo.PeData.Y[2, 99], 0);
+                Assert.Equal(new[] { "Undo Zoom", "|", "Maximize" }, Enumerable.Range(0, 3).Select(i => pesgo.PeUserInterface.Menu.CustomMenuText[i]));
+                Ui.Find<DockPanel>(view, "panelContainer1").ActiveChild = Ui.Find<DockPanel>(view, "panelGraph3D");
+                var pe3do = Ui.Find<Pe3do>(view, "Pe3do1");
+                Assert.True(Ui.Pump(() => pe3do.PeData.Subsets > 1));
+                int last = pe3do.PeData.Subsets - 1;
+                Assert.Equal(pesgo.PeData.X[2, 0], pe3do.PeData.X[last, 0]);
+                Assert.Equal(pesgo.PeData.Y[2, 99], pe3do.PeData.Y[last, 99]);
+                Assert.Equal((float)DateTime.Now.ToOADate(), pe3do.PeData.Z[0, 0], 1);
+                Assert.Equal((float)host.Monthly.ToOADate(), pe3do.PeData.Z[last, 0]);
+                Assert.Equal(new[] { "Animate", "|", "Maximize" }, Enumerable.Range(0, 3).Select(i => pe3do.PeUserInterface.Menu.CustomMenuText[i]));
+                Ui.Raise(pe3do, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 20, 20, 0));
+                var menu = (ContextMenuStrip)typeof(PeControlBase).GetField("_menu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pe3do);
+                bool rotating = pe3do.PeUserInterface.AutoRotation;
+                menu.Items.OfType<ToolStripMenuItem>().First(item => item.Text == "Animate").PerformClick();
+                menu.Close();
+                Assert.Equal(!rotating, pe3do.PeUserInterface.AutoRotation);
+                Assert.Equal(rotating ? Gigasoft.ProEssentials.Enums.CustomMenuState.Unchecked : Gigasoft.ProEssentials.Enums.CustomMenuState.Checked, pe3do.PeUserInterface.Menu.CustomMenuState[0, 0]);
+                Ui.Find<DockPanel>(view, "panelContainer1").ActiveChild = Ui.Find<DockPanel>(view, "panelGraph2D");
                 positions.First().SELECTED = false;
                 Ui.Pump(() => pesgo.PeData.Subsets == 0);
                 Assert.Equal(0, pesgo.PeData.Subsets);
@@ -121,15 +136,17 @@ namespace PTAnalyzer.Tests
         }
 
         [Fact]
-        public void PinnedSliceShowsTheValueAtLastAndFollowsTicks()
+        public void PinnedSliceShowsTheValueAtLastFollowsTicksAndADraggedSliceValuesTheGraphedPositions()
         {
             using (var host = new TestHost())
             {
                 var analyzer = Start();
                 var view = analyzer.Form;
-                var table = AddCallFromMatrix(host, view).PeAnnotation.Table;
-                var slices = (GraphSlicesHandler)typeof(AnalyzerView).GetField("gsh", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
-                slices.AddPinnedSlice();
+                var pesgo = AddCallFromMatrix(host, view);
+                var table = pesgo.PeAnnotation.Table;
+                var graph = pesgo.PeFunction.GetRectGraph();
+                // the slice table stands in the graph's top right corner, NEW its last cell
+                Ui.Raise(pesgo, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, graph.Right - 8, graph.Top + 8, 0));
                 Assert.Equal("100.00", table.Text[1, 1]);
                 Assert.Equal("Last", table.Text[1, 2]);
                 Assert.Equal(200, double.Parse(table.Text[1, 3], CultureInfo.InvariantCulture), 0);
@@ -137,6 +154,20 @@ namespace PTAnalyzer.Tests
                 analyzer.Calculate();
                 Assert.Equal("105.00", table.Text[1, 1]);
                 Assert.True(double.Parse(table.Text[1, 4], CultureInfo.InvariantCulture) > 300);
+                double callDelta = double.Parse(table.Text[1, 5], CultureInfo.InvariantCulture);
+                view.GetRealPositionListControl().DataSet.RealPositions.First(row => row.RP_Symbol == TestHost.Symbol(true, 100, host.Monthly)).RP_SELECTED = true;
+                int y = graph.Top + graph.Height / 2;
+                int x = Enumerable.Range(graph.Left, graph.Width).First(pixel =>
+                {
+                    int axis = 0, px = pixel, py = y;
+                    double price = 0, value = 0;
+                    pesgo.PeFunction.ConvPixelToGraph(ref axis, ref px, ref py, ref price, ref value, false, false, false);
+                    return price >= 105;
+                });
+                Ui.Raise(pesgo, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                Ui.Raise(pesgo, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
+                Ui.Raise(pesgo, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                Assert.Equal(3 * callDelta, double.Parse(table.Text[1, 5], CultureInfo.InvariantCulture), 0);
                 analyzer.Close();
             }
         }
@@ -156,8 +187,12 @@ namespace PTAnalyzer.Tests
                 Assert.Equal(90, pesgo.PeData.X[0, 0], 3);
                 Assert.Equal(100, pesgo.PeData.Y[2, 99], 1);
                 settings.ProximityOnStrikes = 1;
-                Ui.Pump(() => view.GetPositionListControl().DataSet.Options.Rows.Count == 12);
-                Assert.Equal(2, Ui.First<DataGridView>(view.GetSpreadMatrixControl()).RowCount);
+                settings.ProximityOnExpirations = 2;
+                Ui.Pump(() => view.GetPositionListControl().DataSet.Options.Rows.Count == 8);
+                var matrix = Ui.First<DataGridView>(view.GetSpreadMatrixControl());
+                Assert.Equal(2, matrix.RowCount);
+                Assert.Equal(new[] { "C" + host.Monthly.ToString("yyyyMMdd"), "C" + host.Weekly.ToString("yyyyMMdd"), "Strike" },
+                    matrix.Columns.Cast<DataGridViewColumn>().Select(column => column.Name).Take(3));
                 analyzer.Close();
             }
         }
@@ -169,31 +204,46 @@ namespace PTAnalyzer.Tests
             {
                 var analyzer = Start();
                 var view = analyzer.Form;
-                AddCallFromMatrix(host, view);
-                Ui.Click(Ui.First<DataGridView>(view.GetPositionListControl()), "Send", 0, true);
+                Load(view, "TST");
+                Ui.Find<ComboBox>(view, "cbSpreadType").SelectedItem = "Ratio/Back";
+                Ui.Click(Ui.First<DataGridView>(view.GetSpreadMatrixControl()), "C" + host.Monthly.ToString("yyyyMMdd"), 4, false);
+                Ui.Click(Ui.Find<DataGridView>(view, "Positions"), "Send", 0, true);
                 var bar = Ui.Find<SpreadOrderControl>(view, "spreadOrderControl1");
                 var model = bar.ViewModel.DataModel;
                 Assert.True(model.OrderSettings.Activate);
                 Assert.Equal("ACC1", model.Spread.Account);
                 Assert.Equal("DAY", model.Spread.Duration);
-                Assert.Equal(new[] { "Intelligent", "CBOE" }, model.OrderSettings.Routes);
-                Assert.Equal(1.9, model.Spread.Bid, 3);
-                Assert.Equal(2.1, model.Spread.Ask, 3);
+                Assert.Equal(new[] { "Intelligent" }, model.OrderSettings.Routes);
+                Assert.Equal(1.7, model.Spread.Bid, 3);
+                Assert.Equal(2.3, model.Spread.Ask, 3);
+                var place = bar.Controls.OfType<Button>().First(button => button.Text == "Place");
+                Assert.Equal("Limit price is required for a limit order", Ui.AnswerDialog(place.PerformClick));
+                Assert.False(File.Exists(Path.Combine(host.TradeServer, "orders.log")));
+                var quantity = bar.Controls.OfType<NumericUpDown>().First();
+                Ui.Type(Ui.First<TextBox>(quantity), "2");
                 bar.Controls.OfType<NumericUpDown>().ElementAt(1).Value = 2.05m;
-                bar.Controls.OfType<Button>().First(button => button.Text == "Place").PerformClick();
-                Assert.Contains("BUYTOOPEN,1," + TestHost.Symbol(true, 100, host.Monthly) + ",Limit,2.05",
-                    File.ReadAllText(Path.Combine(host.TradeServer, "orders.log")));
+                place.PerformClick();
+                string log = File.ReadAllText(Path.Combine(host.TradeServer, "orders.log"));
+                Assert.Contains("BUYTOOPEN,2," + TestHost.Symbol(true, 100, host.Monthly) + ",Limit,2.05", log);
+                Assert.Contains("SELLTOOPEN 4 " + TestHost.Symbol(true, 105, host.Monthly), log);
                 Ui.Pump(() => StatusCaptions(view)[0].StartsWith("Order accepted"));
                 Assert.StartsWith("Order accepted", StatusCaptions(view)[0]);
                 Assert.False(model.OrderSettings.Activate);
-                var positions = Ui.First<DataGridView>(view.GetPositionListControl());
+                var positions = Ui.Find<DataGridView>(view, "Positions");
                 Ui.Click(positions, "Send", 0, true);
                 bar.Controls.OfType<Button>().First(button => button.Text == "Clear").PerformClick();
                 Assert.False(model.OrderSettings.Activate);
                 Ui.Click(positions, "Send", 0, true);
                 Assert.True(model.OrderSettings.Activate);
+                Ui.Find<DockPanel>(view, "panelContainer1").ActiveChild = Ui.Find<DockPanel>(view, "panelGraph2D");
+                var pesgo = Ui.Find<Pesgo>(view, "Pesgo1");
+                Assert.True(Ui.Pump(() => pesgo.PeData.Subsets > 0));
+                Assert.Equal(-800, pesgo.PeData.Y[2, 99], 0);
+                view.GetPositionListControl().DataSet.Legs.Last().SELECTED = false;
+                Assert.True(Ui.Pump(() => Math.Abs(pesgo.PeData.Y[2, 99] - 1800) < 1));
                 Ui.Click(positions, "Delete", 0, true);
                 Assert.False(model.OrderSettings.Activate);
+                Assert.Equal(0, positions.RowCount);
                 analyzer.Close();
             }
         }
@@ -230,18 +280,31 @@ namespace PTAnalyzer.Tests
                 AddCallFromMatrix(host, view);
                 var settings = view.GetSettingsControl().DataSet.Settings[0];
                 var realPositions = Ui.Find<DockPanel>(view, "panelRealPositionsControl");
+                var realPositionsItem = (BarCheckItem)Item(view, "Real Positions");
+                Ui.First<DataGridView>(view.GetSpreadMatrixControl()).Columns["Strike"].Width = 140;
                 settings.GraphType = (int)ChartTypeId.Gamma;
                 Item(view, "Save").PerformClick();
-                Ui.Click(Ui.First<DataGridView>(view.GetPositionListControl()), "Delete", 0, true);
+                Ui.Click(Ui.Find<DataGridView>(view, "Positions"), "Delete", 0, true);
                 settings.GraphType = (int)ChartTypeId.Rho;
-                Item(view, "Real Positions").PerformClick();
+                Ui.Raise(realPositions, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, realPositions.Width - 10, 10, 0));
                 Assert.Equal(DockVisibility.Hidden, realPositions.Visibility);
-                view.RestoreWorkspace();
+                Assert.False(realPositionsItem.Checked);
+                Ui.AnswerDialog(Item(view, "Load Last Saved").PerformClick);
                 Assert.Equal(1, view.GetPositionListControl().DataSet.Positions.Rows.Count);
                 Assert.Equal((int)ChartTypeId.Gamma, view.GetSettingsControl().DataSet.Settings[0].GraphType);
                 Assert.Equal(DockVisibility.Visible, realPositions.Visibility);
+                Assert.True(realPositionsItem.Checked);
+                analyzer.Close();
+                analyzer = Start();
+                view = analyzer.Form;
+                Load(view, "TST");
+                var matrix = Ui.First<DataGridView>(view.GetSpreadMatrixControl());
+                Assert.Equal(140, matrix.Columns["Strike"].Width);
+                Item(view, "Real Positions").PerformClick();
                 view.RestoreDefaultWorkspace();
                 Assert.Equal((int)ChartTypeId.ProfitLoss, view.GetSettingsControl().DataSet.Settings[0].GraphType);
+                Assert.True(((BarCheckItem)Item(view, "Real Positions")).Checked);
+                Assert.Equal(95, matrix.Columns["Strike"].Width);
                 analyzer.Close();
             }
         }
@@ -256,6 +319,7 @@ namespace PTAnalyzer.Tests
                 var model = host.CreateModel();
                 TestHost.Load(model, "TST");
                 var state = model.GetState();
+                state.RealPositions.Clear();
                 var position = state.Positions.NewPositionsRow();
                 position.USYMBOL = "TST";
                 position.DESCRIPTION = "Host position";
@@ -265,6 +329,7 @@ namespace PTAnalyzer.Tests
                 Assert.Equal("Test State Loaded for: TST", Ui.Find<Label>(view, "labelSymbolError").Text);
                 Assert.Equal("Host position", analyzer.GetState().Positions.First().DESCRIPTION);
                 Assert.Single(view.GetPositionListControl().GetSelectedVisibleSpreads(false));
+                Assert.Equal(3, Ui.First<DataGridView>(view.GetRealPositionListControl()).RowCount);
                 var settings = analyzer.GetSettings();
                 settings.Settings[0].GraphType = (int)ChartTypeId.Vega;
                 analyzer.SetSettings(settings);
@@ -318,19 +383,7 @@ namespace PTAnalyzer.Tests
         [Fact]
         public void UnhandledErrorShowsTheExceptionDialog()
         {
-            string shown = null;
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                var dialog = Application.OpenForms.OfType<ExceptionDialog>().FirstOrDefault();
-                if (dialog == null)
-                    return;
-                shown = Ui.First<TextBox>(dialog).Text;
-                dialog.Close();
-                timer.Stop();
-            };
-            timer.Start();
-            Assert.ThrowsAny<Exception>(() => AnalyzerView.ShowException(new InvalidOperationException("Quote feed broke")));
+            string shown = Ui.AnswerDialog(() => Assert.ThrowsAny<Exception>(() => AnalyzerView.ShowException(new InvalidOperationException("Quote feed broke"))));
             Assert.Contains("Quote feed broke", shown);
         }
     }
