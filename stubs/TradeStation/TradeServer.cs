@@ -361,7 +361,10 @@ namespace TradeStation.Domain.OX.Managed
         {
             var names = rows.Select(r => r[0]).ToList();
             _accountNames = new HashSet<string>(names);
+            // refilled quietly: the Reset that follows makes the client read the accounts again
+            _accounts.Value.RaiseListChangedEvents = false;
             Fill(_accounts.Value, names);
+            _accounts.Value.RaiseListChangedEvents = true;
         }
 
         private static void Fill(Dictionary<AssetType, CollectionProperty<SimpleClassProperty<string>>> collections, List<string[]> rows)
