@@ -49,31 +49,32 @@ namespace PTAnalyzer.Tests
             }
         }
 
+        /// <summary>The slice of one OPT at the price under Black-Scholes, then under the binomial tree.</summary>
+        private static SliceData[] BlackScholesAndBinomial(AnalyzerModel model, double price)
+        {
+            var spreads = new[] { Position("OPT", 1, 0.0) };
+            var slices = new[] { new SliceData { uprice = price }, new SliceData { uprice = price } };
+            model.CalculatePriceSlice(spreads, slices[0], DateTime.Now);
+            model.Engine.Model = PricingModelId.Binomial;
+            model.CalculatePriceSlice(spreads, slices[1], DateTime.Now);
+            return slices;
+        }
+
         [Fact]
         public void BinomialAmericanPutIsWorthAtLeastTheEuropeanAndCallsAgree()
         {
             using (var host = new TestHost())
             {
                 var model = host.CreateModel(OneYearOption(false, 90));
-                var put = new[] { Position("OPT", 1, 0.0) };
-                var european = new SliceData { uprice = 90 };
-                var american = new SliceData { uprice = 90 };
-                model.CalculatePriceSlice(put, european, DateTime.Now);
-                model.Engine.Model = PricingModelId.Binomial;
-                model.CalculatePriceSlice(put, american, DateTime.Now);
-                Assert.True(american.tv > european.tv + 10, american.tv + " <= " + european.tv);
-                Assert.True(american.tv >= 1000);
+                var put = BlackScholesAndBinomial(model, 90);
+                Assert.True(put[1].tv > put[0].tv + 10, put[1].tv + " <= " + put[0].tv);
+                Assert.True(put[1].tv >= 1000);
                 Assert.Equal(model.Engine.OptionValue(true, 90, 100, 1, 0.2), new PricingEngine(null, new PositionsDataSet()).OptionValue(true, 90, 100, 1, 0.2), 1);
                 var callModel = host.CreateModel(OneYearOption(true, 100));
                 callModel.Engine.GraphCalculator.OptionVolatilityType = OptionVolatilityTypeId.Fixed;
-                var call = new[] { Position("OPT", 1, 0.0) };
-                var blackScholes = new SliceData { uprice = 100 };
-                var binomial = new SliceData { uprice = 100 };
-                callModel.CalculatePriceSlice(call, blackScholes, DateTime.Now);
-                callModel.Engine.Model = PricingModelId.Binomial;
-                callModel.CalculatePriceSlice(call, binomial, DateTime.Now);
-                Assert.Equal(1, binomial.delta / blackScholes.delta, 2);
-                Assert.Equal(1, binomial.gamma / blackScholes.gamma, 1);
+                var call = BlackScholesAndBinomial(callModel, 100);
+                Assert.Equal(1, call[1].delta / call[0].delta, 2);
+                Assert.Equal(1, call[1].gamma / call[0].gamma, 1);
             }
         }
 
