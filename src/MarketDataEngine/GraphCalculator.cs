@@ -5,9 +5,6 @@ using PTAnalyzer;
 
 namespace MarketDataEngine
 {
-    /// <summary>
-    /// Values positions over a price range and time with the engine's model, for the graphs, slices and cone.
-    /// </summary>
     public class GraphCalculator
     {
         private const double DaysPerYear = 365.0;
@@ -25,15 +22,12 @@ namespace MarketDataEngine
 
         public ChartTypeId GraphType { get; set; }
         public OptionVolatilityTypeId OptionVolatilityType { get; set; }
-        /// <summary>Volatility in percent used when the type is Fixed (or no implied one is known).</summary>
+        // in percent, used when the type is Fixed or no implied volatility is known
         public double FixedVolatilityValue { get; set; }
         public double TrimVolatilityPercent { get; set; }
         public double XShiftPercent { get; set; }
         public double XZoomPercent { get; set; }
 
-        /// <summary>
-        /// Fills the graph: set s at start + s·(end − start)/(Sets − 1), points over the price range around last.
-        /// </summary>
         public bool Calculate(Spread[] spreads, GraphData gdata, double start, double end, double last)
         {
             if (last <= 0 || gdata.Sets == 0 || gdata.Points == 0)
@@ -68,10 +62,7 @@ namespace MarketDataEngine
             slice.rho = results.Rho;
         }
 
-        /// <summary>
-        /// The cone: the first half of the points the upper bound from the end date down to now,
-        /// the rest the lower bound from now back up; X the price, Y the days ahead.
-        /// </summary>
+        // the first half of the points is the upper bound from the end date down to now, the rest the lower bound
         public void CalculateProbabilityCone(string symbol, double last, ref double volatility, GraphData gdata, double start, double end)
         {
             volatility = AtTheMoneyVolatility(symbol, last);
@@ -117,20 +108,16 @@ namespace MarketDataEngine
             }
         }
 
-        /// <summary>
-        /// Sums over the legs of quantity × contract size × (value | greek) at the price and OLE time;
-        /// P&amp;L against the legs' entry prices. A leg that is not an option is the stock.
-        /// </summary>
         private OCCalcResults Evaluate(Spread[] spreads, double price, double time, bool greeks)
         {
             var results = new OCCalcResults();
             foreach (var leg in spreads.SelectMany(s => s.Legs))
             {
                 var option = _dataSet.GetOptionBySymbol(leg.Symbol);
+                // a leg that is not an option is the stock
                 if (option == null)
                 {
                     results.TV += leg.Quantity * price;
-                    results.Intrinsic += leg.Quantity * price;
                     results.PnL += leg.Quantity * (price - leg.Price);
                     results.Delta += leg.Quantity;
                     continue;
@@ -143,7 +130,6 @@ namespace MarketDataEngine
                 double rate = _engine.InterestRate / 100;
                 double value = _engine.OptionValue(isCall, price, strike, years, volatility, rate);
                 results.TV += quantity * value;
-                results.Intrinsic += quantity * Math.Max(0, isCall ? price - strike : strike - price);
                 results.PnL += quantity * (value - leg.Price);
                 if (!greeks)
                     continue;
@@ -161,7 +147,6 @@ namespace MarketDataEngine
                 results.Rho += quantity * (_engine.OptionValue(isCall, price, strike, years, volatility, rate + 0.005)
                     - _engine.OptionValue(isCall, price, strike, years, volatility, rate - 0.005));
             }
-            results.Extrinsic = results.TV - results.Intrinsic;
             return results;
         }
     }

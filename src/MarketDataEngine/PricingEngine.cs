@@ -9,10 +9,6 @@ namespace MarketDataEngine
 {
     public delegate void ConnectionStatusEventHandler(object sender, CAL.ConnectionStatus status);
 
-    /// <summary>
-    /// Loads underliers and their option chains from the market data provider into the data set,
-    /// keeps their quotes current and prices options with Black-Scholes or a binomial tree.
-    /// </summary>
     public class PricingEngine : IDisposable
     {
         public class Chain
@@ -41,7 +37,7 @@ namespace MarketDataEngine
             GraphCalculator = new GraphCalculator(this, dataSet);
             CurrentConnectionStatus = provider == null ? CAL.ConnectionStatus.Offline : provider.Status;
             _timer.Interval = 1000;
-            _timer.Tick += (sender, e) => Poll();
+            _timer.Tick += TimerTick;
             _timer.Start();
         }
 
@@ -58,7 +54,7 @@ namespace MarketDataEngine
             set { _model = value; UpdateImpliedVolatilities(); }
         }
 
-        /// <summary>Risk free rate in percent.</summary>
+        // risk free rate in percent
         public double InterestRate
         {
             get { return _interestRate; }
@@ -68,14 +64,12 @@ namespace MarketDataEngine
         public int TimerInterval
         {
             get { return _timer.Interval; }
-            set { _timer.Interval = Math.Max(100, value); }
+            set { _timer.Interval = value; }
         }
 
         #region Loading
 
-        /// <summary>
-        /// Reads an underlier's quote and its chain near the money; safe to call from a worker thread.
-        /// </summary>
+        // runs on the loader's worker thread: it writes nothing into the data set
         public Chain ReadChain(string symbol)
         {
             var chain = new Chain();
@@ -97,9 +91,6 @@ namespace MarketDataEngine
             return chain;
         }
 
-        /// <summary>
-        /// Writes a chain read by ReadChain into the Underliers and Options tables.
-        /// </summary>
         public void ApplyChain(Chain chain)
         {
             var quote = chain.Quote;
@@ -143,9 +134,11 @@ namespace MarketDataEngine
             _subscribed.UnionWith(symbols);
         }
 
-        /// <summary>
-        /// Writes the provider's current quotes of the loaded and subscribed symbols into the tables.
-        /// </summary>
+        private void TimerTick(object sender, EventArgs e)
+        {
+            Poll();
+        }
+
         public void Poll()
         {
             var status = _provider == null ? CAL.ConnectionStatus.Offline : _provider.Status;
@@ -213,9 +206,7 @@ namespace MarketDataEngine
                 option.STRIKE, years, (option.BID + option.ASK) / 2);
         }
 
-        /// <summary>
-        /// The volatility at which the option is worth price, by bisection; 0 when no volatility gives that price.
-        /// </summary>
+        // by bisection; 0 when no volatility gives that value
         private double ImpliedVolatility(bool isCall, double price, double strike, double years, double value)
         {
             double low = 0.001;
@@ -233,9 +224,7 @@ namespace MarketDataEngine
             return (low + high) / 2;
         }
 
-        /// <summary>
-        /// Value of one option with the current model and rate; volatility as a fraction, time in years.
-        /// </summary>
+        // volatility as a fraction, time in years
         public double OptionValue(bool isCall, double price, double strike, double years, double volatility)
         {
             return OptionValue(isCall, price, strike, years, volatility, _interestRate / 100);
@@ -255,9 +244,7 @@ namespace MarketDataEngine
                 : strike * discount * NormalCdf(-d2) - price * NormalCdf(-d1);
         }
 
-        /// <summary>
-        /// Cox-Ross-Rubinstein tree of an American option.
-        /// </summary>
+        // Cox-Ross-Rubinstein tree of an American option
         private static double Binomial(bool isCall, double price, double strike, double years, double volatility, double rate)
         {
             double dt = years / BinomialSteps;

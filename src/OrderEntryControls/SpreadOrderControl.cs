@@ -8,10 +8,6 @@ namespace OrderEntryControls
 {
     public delegate void SpreadEventHandler(object sender, ISpreadInfo spread);
 
-    /// <summary>
-    /// The order bar: one dark row editing the order of a spread (account, quantity, type, prices,
-    /// duration, route) with its live Bid/Ask/Mid; Place and Clear raise the data model's events.
-    /// </summary>
     public class SpreadOrderControl : DevExpress.XtraEditors.XtraUserControl
     {
         private readonly SpreadOrderDataModel _model;
@@ -47,13 +43,13 @@ namespace OrderEntryControls
             _bid = Add(new Label(), "Bid", 50);
             _ask = Add(new Label(), "Ask", 50);
             _mid = Add(new Label(), "Mid", 50);
-            _place = Add(new Button { Text = "Place", FlatStyle = FlatStyle.Flat, BackColor = Color.DarkGreen, ForeColor = Color.White }, "", 55);
-            _clear = Add(new Button { Text = "Clear", FlatStyle = FlatStyle.Flat, BackColor = Color.FromArgb(64, 64, 64), ForeColor = Color.White }, "", 55);
-            _type.SelectedIndexChanged += (sender, e) => EnableEditors();
+            _place = Add(NewButton("Place", Color.DarkGreen), "", 55);
+            _clear = Add(NewButton("Clear", Color.FromArgb(64, 64, 64)), "", 55);
+            _type.SelectedIndexChanged += TypeSelectedIndexChanged;
             _place.Click += PlaceClick;
-            _clear.Click += (sender, e) => _model.OnClearOrder(this);
-            _model.Changed += (sender, e) => Post(ShowModel);
-            _model.QuotesChanged += (sender, e) => Post(ShowQuotes);
+            _clear.Click += ClearClick;
+            _model.Changed += ModelChanged;
+            _model.QuotesChanged += ModelQuotesChanged;
             HookMouseDown(this);
             ShowModel();
         }
@@ -64,7 +60,12 @@ namespace OrderEntryControls
 
         private T Add<T>(T control, string caption, int width) where T : Control
         {
-            Controls.Add(new Label { Text = caption, Location = new Point(_left, 2), Size = new Size(width, 14), ForeColor = Color.Gray });
+            var label = new Label();
+            label.Text = caption;
+            label.Location = new Point(_left, 2);
+            label.Size = new Size(width, 14);
+            label.ForeColor = Color.Gray;
+            Controls.Add(label);
             control.Location = new Point(_left, 18);
             control.Size = new Size(width, control is Button ? 23 : 21);
             if (control is Label)
@@ -76,42 +77,58 @@ namespace OrderEntryControls
 
         private static ComboBox NewCombo()
         {
-            return new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat, BackColor = Color.FromArgb(32, 32, 32), ForeColor = Color.White };
+            var combo = new ComboBox();
+            combo.DropDownStyle = ComboBoxStyle.DropDownList;
+            combo.FlatStyle = FlatStyle.Flat;
+            combo.BackColor = Color.FromArgb(32, 32, 32);
+            combo.ForeColor = Color.White;
+            return combo;
         }
 
         private static NumericUpDown NewNumber(decimal minimum, decimal maximum, int decimals)
         {
-            return new NumericUpDown
-            {
-                Minimum = minimum,
-                Maximum = maximum,
-                DecimalPlaces = decimals,
-                Increment = decimals > 0 ? 0.05m : 1m,
-                BackColor = Color.FromArgb(32, 32, 32),
-                ForeColor = Color.White
-            };
+            var number = new NumericUpDown();
+            number.Minimum = minimum;
+            number.Maximum = maximum;
+            number.DecimalPlaces = decimals;
+            number.Increment = decimals > 0 ? 0.05m : 1m;
+            number.BackColor = Color.FromArgb(32, 32, 32);
+            number.ForeColor = Color.White;
+            return number;
+        }
+
+        private static Button NewButton(string text, Color backColor)
+        {
+            var button = new Button();
+            button.Text = text;
+            button.FlatStyle = FlatStyle.Flat;
+            button.BackColor = backColor;
+            button.ForeColor = Color.White;
+            return button;
         }
 
         private void HookMouseDown(Control control)
         {
-            control.MouseDown += (sender, e) =>
-            {
-                var handler = LayoutClicked;
-                if (handler != null)
-                    handler(this, EventArgs.Empty);
-            };
+            control.MouseDown += ControlMouseDown;
             foreach (Control child in control.Controls)
                 HookMouseDown(child);
         }
 
-        private void Post(Action action)
+        private void ControlMouseDown(object sender, MouseEventArgs e)
         {
-            if (IsDisposed)
-                return;
-            if (InvokeRequired)
-                BeginInvoke(action);
-            else
-                action();
+            var handler = LayoutClicked;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
+        private void ModelChanged(object sender, EventArgs e)
+        {
+            ShowModel();
+        }
+
+        private void ModelQuotesChanged(object sender, EventArgs e)
+        {
+            ShowQuotes();
         }
 
         private void ShowModel()
@@ -154,6 +171,11 @@ namespace OrderEntryControls
             combo.EndUpdate();
         }
 
+        private void TypeSelectedIndexChanged(object sender, EventArgs e)
+        {
+            EnableEditors();
+        }
+
         private void EnableEditors()
         {
             bool active = _model.OrderSettings.Activate;
@@ -181,6 +203,11 @@ namespace OrderEntryControls
             spread.Route = _route.SelectedItem as string;
             _model.OnPlaceOrder(this);
         }
+
+        private void ClearClick(object sender, EventArgs e)
+        {
+            _model.OnClearOrder(this);
+        }
     }
 
     public class SpreadOrderViewModel
@@ -193,7 +220,6 @@ namespace OrderEntryControls
         public SpreadOrderDataModel DataModel { get; private set; }
     }
 
-    /// <summary>The order bar's data: the spread being edited, the lists to choose from, and the events.</summary>
     public class SpreadOrderDataModel
     {
         private ISpreadInfo _spread = new PTAControls.OrderInfo();
@@ -202,8 +228,8 @@ namespace OrderEntryControls
         {
             OrderSettings = new SpreadOrderSettings();
             Underlying = new SpreadUnderlying();
-            OrderSettings.Changed += (sender, e) => OnChanged();
-            Underlying.Changed += (sender, e) => OnChanged();
+            OrderSettings.Changed += PartChanged;
+            Underlying.Changed += PartChanged;
             _spread.PropertyChanged += SpreadPropertyChanged;
         }
 
@@ -248,6 +274,11 @@ namespace OrderEntryControls
                 handler(this, EventArgs.Empty);
         }
 
+        private void PartChanged(object sender, EventArgs e)
+        {
+            OnChanged();
+        }
+
         private void SpreadPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var handler = QuotesChanged;
@@ -256,7 +287,6 @@ namespace OrderEntryControls
         }
     }
 
-    /// <summary>What the order bar offers; any change (incl. of the lists' contents) refreshes the bar.</summary>
     public class SpreadOrderSettings
     {
         private bool _activate;
@@ -328,7 +358,6 @@ namespace OrderEntryControls
         }
     }
 
-    /// <summary>The order types the bar offers; adding a type it already holds does nothing.</summary>
     public class OrderTypeList : BindingList<string>
     {
         protected override void InsertItem(int index, string item)

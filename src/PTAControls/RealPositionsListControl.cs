@@ -6,10 +6,6 @@ using OptionsComplex2010;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// The real positions (filled by the order manager) of the current underlier, filtered by account
-    /// and flat positions; checked rows are graphed, Close sends the order that closes a row.
-    /// </summary>
     public class RealPositionsListControl : DevExpress.XtraEditors.XtraUserControl
     {
         public delegate void RealPositionListDataChangeEventHandler(object sender, DataColumnChangeEventArgs e);
@@ -145,7 +141,7 @@ namespace PTAControls
         {
             var row = PositionListControl.RowAt(_grid, e.RowIndex) as PositionsDataSet.RealPositionsRow;
             if (row != null && e.ColumnIndex >= 0 && _grid.Columns[e.ColumnIndex].Name == "Close")
-                BeginInvoke((MethodInvoker)(() => ClosePosition(row)));
+                BeginInvoke(new Action<PositionsDataSet.RealPositionsRow>(ClosePosition), row);
         }
 
         private void ClosePosition(PositionsDataSet.RealPositionsRow row)
@@ -154,24 +150,20 @@ namespace PTAControls
                 || row.IsRP_SymbolNull() || row.IsRP_QuantityNull() || row.RP_Quantity == 0)
                 return;
             int quantity = Math.Abs(row.RP_Quantity);
-            var order = new OrderInfo(_dataSet)
-            {
-                Account = row.IsRP_AccountNull() ? null : row.RP_Account,
-                BaseSymbol = row.RP_USYMBOL,
-                Symbol = row.RP_Symbol,
-                Quantity = quantity,
-                ShortDescription = "Close " + row.RP_Symbol
-            };
-            var leg = new OrderInfo.OrderLeg
-            {
-                Side = row.RP_Quantity > 0 ? Side.SHORTPEND : Side.FLATPEND,
-                Quantity = quantity,
-                Symbol = row.RP_Symbol,
-                BaseSymbol = row.RP_USYMBOL,
-                Instrument = (InstrumentType)row.RP_InstrumentType,
-                StrikePrice = row.RP_STRIKE,
-                PutOrCall = row.RP_OTYPE == OptionType.Put ? 1 : 0
-            };
+            var order = new OrderInfo(_dataSet);
+            order.Account = row.IsRP_AccountNull() ? null : row.RP_Account;
+            order.BaseSymbol = row.RP_USYMBOL;
+            order.Symbol = row.RP_Symbol;
+            order.Quantity = quantity;
+            order.ShortDescription = "Close " + row.RP_Symbol;
+            var leg = new OrderInfo.OrderLeg();
+            leg.Side = row.RP_Quantity > 0 ? Side.SHORTPEND : Side.FLATPEND;
+            leg.Quantity = quantity;
+            leg.Symbol = row.RP_Symbol;
+            leg.BaseSymbol = row.RP_USYMBOL;
+            leg.Instrument = (InstrumentType)row.RP_InstrumentType;
+            leg.StrikePrice = row.RP_STRIKE;
+            leg.PutOrCall = row.RP_OTYPE == OptionType.Put ? 1 : 0;
             if (!row.IsNull("RP_EXPIRATION"))
                 leg.ExpirationDate = row.RP_EXPIRATION;
             order.Legs.Add(leg);
@@ -180,9 +172,7 @@ namespace PTAControls
             var handler = OnSendOrder;
             if (handler != null)
                 handler(this, args);
-            if (args.Handeled)
-                OrderBarLegId = Convert.ToInt64(row["RP_ID"]);
-            else
+            if (!args.Handeled)
                 order.DataCalculator.Stop();
         }
 

@@ -10,18 +10,13 @@ namespace PTAControls
 {
     public delegate void SettingsChangedEventHandler(object sender, DataColumn column);
 
-    /// <summary>
-    /// Owns the analyzer's settings (one row of SettingsDataSet) and shows one labelled editor per
-    /// column. Raises SettingsChanged for each column whose value changes, from an editor or from code,
-    /// and with a null column once after the whole row is loaded.
-    /// </summary>
     public class SettingsControl : DevExpress.XtraEditors.XtraUserControl
     {
         private static readonly Color EditorBackColor = Color.FromArgb(32, 32, 32);
 
         private readonly SettingsDataSet _dataSet = new SettingsDataSet();
         private readonly Panel _panel;
-        private readonly Dictionary<DataColumn, Action> _showers = new Dictionary<DataColumn, Action>();
+        private readonly Dictionary<DataColumn, Control> _editors = new Dictionary<DataColumn, Control>();
         private readonly List<object> _accountValues = new List<object>();
         private readonly ComboBox _accounts;
         private PositionsDataSet.AccountsDataTable _accountsTable;
@@ -35,9 +30,12 @@ namespace PTAControls
         {
             BackColor = Color.Black;
             _dataSet.Settings.Rows.Add(_dataSet.Settings.NewSettingsRow());
-            _dataSet.Settings.ColumnChanging += (sender, e) => _valueChanges = !SameValue(e.Row[e.Column], e.ProposedValue);
+            _dataSet.Settings.ColumnChanging += SettingsColumnChanging;
             _dataSet.Settings.ColumnChanged += SettingsColumnChanged;
-            _panel = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Black };
+            _panel = new Panel();
+            _panel.Dock = DockStyle.Fill;
+            _panel.AutoScroll = true;
+            _panel.BackColor = Color.Black;
             Controls.Add(_panel);
 
             AddHeading("Option chains");
@@ -64,11 +62,10 @@ namespace PTAControls
             AddCheckBox("ShowProbabilityCone", "Show probability cone");
             AddHeading("Real positions");
             _accounts = AddCombo("ShowRealPositionsForAccount", "Account", _accountValues);
-            _showers[_dataSet.Settings.ShowRealPositionsForAccountColumn] = RefreshAccounts;
             AddCheckBox("ShowFlatRealPositions", "Show flat real positions");
             AddHeading("Workspace");
             AddCheckBox("WorkspaceSaveOnExit", "Save workspace on exit");
-            ShowValues(_showers.Values);
+            ShowValues(_editors.Values);
         }
 
         public event SettingsChangedEventHandler SettingsChanged;
@@ -100,7 +97,7 @@ namespace PTAControls
                 _accountsTable.RowDeleted += AccountsChanged;
                 _accountsTable.TableCleared += AccountsChanged;
             }
-            ShowValues(new Action[] { RefreshAccounts });
+            ShowValues(new Control[] { _accounts });
         }
 
         public void SetDefaultAccounts(PositionsDataSet positions)
@@ -128,12 +125,6 @@ namespace PTAControls
             LoadRow(column => column.DefaultValue);
         }
 
-        public override void Refresh()
-        {
-            ShowValues(_showers.Values);
-            base.Refresh();
-        }
-
         private void LoadRow(Func<DataColumn, object> value)
         {
             _loading = true;
@@ -146,27 +137,32 @@ namespace PTAControls
             {
                 _loading = false;
             }
-            ShowValues(_showers.Values);
+            ShowValues(_editors.Values);
             RaiseSettingsChanged(null);
+        }
+
+        private void SettingsColumnChanging(object sender, DataColumnChangeEventArgs e)
+        {
+            _valueChanges = !Equals(e.Row[e.Column], e.ProposedValue);
         }
 
         private void SettingsColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             if (_loading || !_valueChanges)
                 return;
-            Action show;
-            if (!_committing && _showers.TryGetValue(e.Column, out show))
-                ShowValues(new[] { show });
+            Control editor;
+            if (!_committing && _editors.TryGetValue(e.Column, out editor))
+                ShowValues(new[] { editor });
             RaiseSettingsChanged(e.Column);
         }
 
-        private void ShowValues(IEnumerable<Action> showers)
+        private void ShowValues(IEnumerable<Control> editors)
         {
             _showing = true;
             try
             {
-                foreach (var show in showers)
-                    show();
+                foreach (var editor in editors)
+                    ShowValue(editor);
             }
             finally
             {
@@ -174,18 +170,30 @@ namespace PTAControls
             }
         }
 
+        private void ShowValue(Control editor)
+        {
+            object value = Row[editor.Name];
+            if (editor == _accounts)
+                RefreshAccounts();
+            else if (editor is CheckBox)
+                ((CheckBox)editor).Checked = value is bool && (bool)value;
+            else if (editor is NumericUpDown)
+            {
+                var number = (NumericUpDown)editor;
+                if (value != DBNull.Value)
+                    number.Value = Math.Max(number.Minimum, Math.Min(number.Maximum, Convert.ToDecimal(value)));
+            }
+            else if (editor is ComboBox)
+                ((ComboBox)editor).SelectedIndex = ((List<object>)editor.Tag).IndexOf(value);
+            else
+                editor.BackColor = value == DBNull.Value ? Color.Black : Color.FromArgb((int)value);
+        }
+
         private void RaiseSettingsChanged(DataColumn column)
         {
             var handler = SettingsChanged;
             if (handler != null)
                 handler(this, column);
-        }
-
-        private static bool SameValue(object a, object b)
-        {
-            var x = a as byte[];
-            var y = b as byte[];
-            return Equals(a, b) || (x != null && y != null && x.SequenceEqual(y));
         }
 
         private void Commit(string column, object value)
@@ -205,11 +213,10 @@ namespace PTAControls
 
         private void AccountsChanged(object sender, EventArgs e)
         {
-            Action refresh = () => ShowValues(new Action[] { RefreshAccounts });
             if (InvokeRequired)
-                BeginInvoke(refresh);
+                BeginInvoke(new EventHandler(AccountsChanged), sender, e);
             else
-                refresh();
+                ShowValues(new Control[] { _accounts });
         }
 
         private void RefreshAccounts()
@@ -233,26 +240,31 @@ namespace PTAControls
         private void AddHeading(string text)
         {
             _top += 6;
-            _panel.Controls.Add(new Label
-            {
-                Text = text,
-                Location = new Point(6, _top),
-                Size = new Size(280, 18),
-                ForeColor = Color.Silver,
-                Font = new Font(Font, FontStyle.Bold)
-            });
+            var heading = new Label();
+            heading.Text = text;
+            heading.Location = new Point(6, _top);
+            heading.Size = new Size(280, 18);
+            heading.ForeColor = Color.Silver;
+            heading.Font = new Font(Font, FontStyle.Bold);
+            _panel.Controls.Add(heading);
             _top += 22;
         }
 
-        private T AddEditor<T>(string column, string label, T editor, Action show) where T : Control
+        private T AddEditor<T>(string column, string label, T editor) where T : Control
         {
-            _panel.Controls.Add(new Label { Text = label, Location = new Point(12, _top + 3), Size = new Size(150, 18), ForeColor = Color.White });
+            var caption = new Label();
+            caption.Text = label;
+            caption.Location = new Point(12, _top + 3);
+            caption.Size = new Size(150, 18);
+            caption.ForeColor = Color.White;
+            _panel.Controls.Add(caption);
+            editor.Name = column;
             editor.Location = new Point(165, _top);
             editor.Width = 130;
             editor.BackColor = EditorBackColor;
             editor.ForeColor = Color.White;
             _panel.Controls.Add(editor);
-            _showers[_dataSet.Settings.Columns[column]] = show;
+            _editors[_dataSet.Settings.Columns[column]] = editor;
             _top += 27;
             return editor;
         }
@@ -260,37 +272,28 @@ namespace PTAControls
         private void AddCheckBox(string column, string label)
         {
             var box = new CheckBox { Height = 20, BackColor = Color.Black };
-            box.CheckedChanged += (sender, e) => Commit(column, box.Checked);
-            AddEditor(column, label, box, () => box.Checked = !Row.IsNull(column) && (bool)Row[column]).BackColor = Color.Black;
+            box.CheckedChanged += CheckBoxCheckedChanged;
+            AddEditor(column, label, box).BackColor = Color.Black;
         }
 
         private NumericUpDown AddNumber(string column, string label, decimal minimum, decimal maximum, int decimals)
         {
-            var type = _dataSet.Settings.Columns[column].DataType;
-            var number = new NumericUpDown { Minimum = minimum, Maximum = maximum, DecimalPlaces = decimals, Increment = decimals > 0 ? 0.1m : 1m };
-            number.ValueChanged += (sender, e) => Commit(column, Convert.ChangeType(number.Value, type));
-            number.TextChanged += (sender, e) =>
-            {
-                decimal value;
-                if (decimal.TryParse(number.Text, out value) && value >= minimum && value <= maximum)
-                    Commit(column, Convert.ChangeType(Math.Round(value, decimals), type));
-            };
-            return AddEditor(column, label, number, () =>
-            {
-                if (!Row.IsNull(column))
-                    number.Value = Math.Max(minimum, Math.Min(maximum, Convert.ToDecimal(Row[column])));
-            });
+            var number = new NumericUpDown();
+            number.Minimum = minimum;
+            number.Maximum = maximum;
+            number.DecimalPlaces = decimals;
+            number.Increment = decimals > 0 ? 0.1m : 1m;
+            number.ValueChanged += NumberValueChanged;
+            number.TextChanged += NumberTextChanged;
+            return AddEditor(column, label, number);
         }
 
         private ComboBox AddCombo(string column, string label, List<object> values)
         {
             var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
-            combo.SelectedIndexChanged += (sender, e) =>
-            {
-                if (combo.SelectedIndex >= 0)
-                    Commit(column, values[combo.SelectedIndex]);
-            };
-            return AddEditor(column, label, combo, () => combo.SelectedIndex = values.IndexOf(Row[column]));
+            combo.Tag = values;
+            combo.SelectedIndexChanged += ComboSelectedIndexChanged;
+            return AddEditor(column, label, combo);
         }
 
         private void AddEnum(string column, string label, Type enumType)
@@ -303,18 +306,50 @@ namespace PTAControls
         private void AddColor(string column, string label)
         {
             var button = new Button { FlatStyle = FlatStyle.Flat, Height = 21 };
-            button.Click += (sender, e) =>
+            button.Click += ColorClick;
+            AddEditor(column, label, button);
+        }
+
+        private void CheckBoxCheckedChanged(object sender, EventArgs e)
+        {
+            var box = (CheckBox)sender;
+            Commit(box.Name, box.Checked);
+        }
+
+        private void NumberValueChanged(object sender, EventArgs e)
+        {
+            var number = (NumericUpDown)sender;
+            Commit(number.Name, Convert.ChangeType(number.Value, _dataSet.Settings.Columns[number.Name].DataType));
+        }
+
+        private void NumberTextChanged(object sender, EventArgs e)
+        {
+            var number = (NumericUpDown)sender;
+            decimal value;
+            if (decimal.TryParse(number.Text, out value) && value >= number.Minimum && value <= number.Maximum)
+                Commit(number.Name, Convert.ChangeType(Math.Round(value, number.DecimalPlaces), _dataSet.Settings.Columns[number.Name].DataType));
+        }
+
+        private void ComboSelectedIndexChanged(object sender, EventArgs e)
+        {
+            var combo = (ComboBox)sender;
+            if (combo.SelectedIndex >= 0)
+                Commit(combo.Name, ((List<object>)combo.Tag)[combo.SelectedIndex]);
+        }
+
+        private void ColorClick(object sender, EventArgs e)
+        {
+            var button = (Button)sender;
+            using (var dialog = new ColorDialog())
             {
-                using (var dialog = new ColorDialog { Color = button.BackColor, FullOpen = true })
+                dialog.Color = button.BackColor;
+                dialog.FullOpen = true;
+                if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    if (dialog.ShowDialog(this) == DialogResult.OK)
-                    {
-                        Commit(column, dialog.Color.ToArgb());
-                        button.BackColor = dialog.Color;
-                    }
+                    Commit(button.Name, dialog.Color.ToArgb());
+                    button.BackColor = dialog.Color;
                 }
-            };
-            AddEditor(column, label, button, () => button.BackColor = Row.IsNull(column) ? Color.Black : Color.FromArgb((int)Row[column]));
+            }
         }
     }
 }

@@ -8,10 +8,6 @@ using System.Windows.Forms;
 
 namespace PTAControls
 {
-    /// <summary>
-    /// The spread matrix: one row per strike, call-side spreads per expiration on the left of the
-    /// strike column and put-side ones on its right, each cell the spread's current mid.
-    /// </summary>
     public class SpreadsMartixControl : DevExpress.XtraEditors.XtraUserControl
     {
         public class SpreadClickEventArgs : EventArgs
@@ -131,7 +127,12 @@ namespace PTAControls
 
         private DataGridViewColumn AddColumn(string name, string header, object expiration)
         {
-            var column = new DataGridViewTextBoxColumn { Name = name, HeaderText = header, Tag = expiration, Width = 95, SortMode = DataGridViewColumnSortMode.NotSortable };
+            var column = new DataGridViewTextBoxColumn();
+            column.Name = name;
+            column.HeaderText = header;
+            column.Tag = expiration;
+            column.Width = 95;
+            column.SortMode = DataGridViewColumnSortMode.NotSortable;
             _grid.Columns.Add(column);
             return column;
         }

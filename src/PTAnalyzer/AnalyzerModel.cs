@@ -9,10 +9,6 @@ namespace PTAnalyzer
 {
     public delegate void OnTradeServerReset(object sender, EventArgs e);
 
-    /// <summary>
-    /// The analyzer's model: loads underliers through the pricing engine, computes the graphs,
-    /// cone and slices of positions, holds the order manager and answers the host's calls.
-    /// </summary>
     public class AnalyzerModel : IDisposable
     {
         public class LoadCompletedEventArgs : EventArgs
@@ -37,6 +33,7 @@ namespace PTAnalyzer
         private PositionsDataSet _dataSet;
         private PositionsDataSet _testDataSet;
         private BackgroundWorker _loader;
+        private string _loaderSymbol;
 
         public AnalyzerModel()
         {
@@ -81,23 +78,31 @@ namespace PTAnalyzer
         {
             if (_loader != null)
                 _loader.CancelAsync();
-            var loader = new BackgroundWorker { WorkerSupportsCancellation = true };
-            _loader = loader;
-            loader.DoWork += (sender, e) => e.Result = Engine.ReadChain(symbol);
-            loader.RunWorkerCompleted += (sender, e) => LoaderCompleted(loader, symbol, e);
-            loader.RunWorkerAsync();
+            _loader = new BackgroundWorker();
+            _loader.WorkerSupportsCancellation = true;
+            _loaderSymbol = symbol;
+            _loader.DoWork += LoaderDoWork;
+            _loader.RunWorkerCompleted += LoaderRunWorkerCompleted;
+            _loader.RunWorkerAsync(symbol);
         }
 
-        private void LoaderCompleted(BackgroundWorker loader, string symbol, RunWorkerCompletedEventArgs e)
+        private void LoaderDoWork(object sender, DoWorkEventArgs e)
         {
-            var args = new LoadCompletedEventArgs { Symbol = symbol };
+            e.Result = Engine.ReadChain((string)e.Argument);
+        }
+
+        // a loader that is no longer the current one was cancelled by a newer load
+        private void LoaderRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            var args = new LoadCompletedEventArgs();
             var chain = e.Error == null ? (PricingEngine.Chain)e.Result : null;
-            if (loader != _loader)
+            args.Symbol = _loaderSymbol;
+            if (sender != _loader)
                 args.Cancelled = true;
             else if (e.Error != null)
                 args.Error = e.Error.Message;
             else if (chain.Quote == null)
-                args.Error = string.Format("Unknown symbol: {0}", symbol);
+                args.Error = string.Format("Unknown symbol: {0}", _loaderSymbol);
             else
             {
                 Engine.ApplyChain(chain);
@@ -128,9 +133,7 @@ namespace PTAnalyzer
             get { return CurrentLast.Value is double ? (double)CurrentLast.Value : 0; }
         }
 
-        /// <summary>
-        /// Start is now, end the earliest expiration of the legs (OLE dates); false when a leg has no data.
-        /// </summary>
+        // start is now, end the earliest expiration of the legs (OLE dates); false when a leg has no data
         public bool GetCalculationTimeFrames(Spread[] spreads, ref double start, ref double end)
         {
             start = DateTime.Now.ToOADate();
@@ -160,8 +163,12 @@ namespace PTAnalyzer
         private bool CalculateGraph(Spread[] spreads, GraphData gdata, double start, double end, GraphCompletedEventHandler handler)
         {
             bool done = Engine.GraphCalculator.Calculate(spreads, gdata, start, end, Last);
+            var args = new GraphCompletedEventArgs();
+            args.Data = done ? gdata : null;
+            args.StartTime = start;
+            args.EndTime = end;
             if (handler != null)
-                handler(new GraphCompletedEventArgs { Data = done ? gdata : null, StartTime = start, EndTime = end });
+                handler(args);
             return done;
         }
 
