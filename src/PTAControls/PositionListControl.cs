@@ -513,17 +513,19 @@ namespace PTAControls
             string name = e.ColumnIndex < 0 ? "" : grid.Columns[e.ColumnIndex].Name;
             if (row == null || (name != "Send" && name != "Delete"))
                 return;
-            BeginInvoke((MethodInvoker)delegate
-            {
-                var leg = row as PositionsDataSet.LegsRow;
-                var position = leg == null ? (PositionsDataSet.PositionsRow)row : _dataSet.Positions.Rows.Find(leg.POSITION_ID) as PositionsDataSet.PositionsRow;
-                if (row.RowState == DataRowState.Detached || position == null)
-                    return;
-                if (name == "Send")
-                    SendOrder(position, leg);
-                else
-                    DeleteRow(position, leg);
-            });
+            BeginInvoke(new Action<DataRow, string>(RowButtonClick), row, name);
+        }
+
+        private void RowButtonClick(DataRow row, string name)
+        {
+            var leg = row as PositionsDataSet.LegsRow;
+            var position = leg == null ? (PositionsDataSet.PositionsRow)row : _dataSet.Positions.Rows.Find(leg.POSITION_ID) as PositionsDataSet.PositionsRow;
+            if (row.RowState == DataRowState.Detached || position == null)
+                return;
+            if (name == "Send")
+                SendOrder(position, leg);
+            else
+                DeleteRow(position, leg);
         }
 
         private void SendOrder(PositionsDataSet.PositionsRow position, PositionsDataSet.LegsRow single)

@@ -7,8 +7,8 @@
 //   preferences.csv  ASSETTYPE,DURATION,ROUTE,QUANTITYINC
 //   positions.csv    ACCOUNT,SYMBOL,QUANTITY,AVGPRICE,OPENPL,PERCENTCHANGE
 //   orders.log       written: one line per accepted order
-// A timer checks the files every second and reads again those that changed, so the events that
-// follow (Reset, PropertyChanged, ListChanged) are raised on a thread-pool thread.
+// A timer checks the files every second and reads again those that changed; the events that follow
+// (Reset, PropertyChanged, ListChanged) are posted to the thread that made the model, where it has a context.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
