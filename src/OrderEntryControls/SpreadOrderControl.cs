@@ -87,7 +87,7 @@ namespace OrderEntryControls
 
         private static NumericUpDown NewNumber(decimal minimum, decimal maximum, int decimals)
         {
-            var number = new NumericUpDown();
+            var number = new PTAControls.NumberBox();
             number.Minimum = minimum;
             number.Maximum = maximum;
             number.DecimalPlaces = decimals;

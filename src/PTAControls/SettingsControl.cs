@@ -278,7 +278,7 @@ namespace PTAControls
 
         private NumericUpDown AddNumber(string column, string label, decimal minimum, decimal maximum, int decimals)
         {
-            var number = new NumericUpDown();
+            var number = new NumberBox();
             number.Minimum = minimum;
             number.Maximum = maximum;
             number.DecimalPlaces = decimals;

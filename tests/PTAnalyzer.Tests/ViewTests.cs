@@ -219,8 +219,9 @@ namespace PTAnalyzer.Tests
                 var place = bar.Controls.OfType<Button>().First(button => button.Text == "Place");
                 Assert.Equal("Limit price is required for a limit order", Ui.AnswerDialog(place.PerformClick));
                 Assert.False(File.Exists(Path.Combine(host.TradeServer, "orders.log")));
-                var quantity = bar.Controls.OfType<NumericUpDown>().First();
-                Ui.Type(Ui.First<TextBox>(quantity), "2");
+                var quantity = Ui.First<TextBox>(bar.Controls.OfType<NumericUpDown>().First());
+                quantity.Text = "2";
+                Ui.Raise(quantity, "OnLostFocus", EventArgs.Empty);
                 bar.Controls.OfType<NumericUpDown>().ElementAt(1).Value = 2.05m;
                 place.PerformClick();
                 string log = File.ReadAllText(Path.Combine(host.TradeServer, "orders.log"));
