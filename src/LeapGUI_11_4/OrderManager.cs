@@ -419,7 +419,7 @@ namespace PTAnalyzer
                     break;
                 case ListChangedType.ItemChanged       :
                     if (routes != null && routes[e.NewIndex].HasValue)
-                        list.Remove(routes[e.NewIndex].Value);
+                        BindingRoutes(kind);
                     break;
                 case ListChangedType.Reset             :
                     list.Clear();
@@ -515,7 +515,7 @@ namespace PTAnalyzer
                     break;
                 case ListChangedType.ItemChanged       :
                     if (durations != null && durations[e.NewIndex].HasValue)
-                        list.Remove(durations[e.NewIndex].Value);
+                        BindingSpreadDuration(kind);
                     break;
                 case ListChangedType.Reset             :
                     list.Clear();
@@ -859,6 +859,7 @@ namespace PTAnalyzer
             if (row == null)
             {
                 InsertRealPositionRow(pos);
+                pos.PropertyChanged -= PosPropertyChanged;
                 pos.PropertyChanged += PosPropertyChanged;
             }
             else

@@ -37,6 +37,13 @@ namespace PTAControls
             _layout = new GridLayout(_grid);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _dataSet != null)
+                _dataSet.RealPositions.ColumnChanged -= RealPositionsColumnChanged;
+            base.Dispose(disposing);
+        }
+
         #region Public members
 
         public event RealPositionListDataChangeEventHandler RealPositionListDataChanged;

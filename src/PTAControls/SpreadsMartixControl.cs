@@ -45,6 +45,13 @@ namespace PTAControls
             Controls.Add(_grid);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _dataSet != null)
+                _dataSet.Options.RowChanged -= OptionsRowChanged;
+            base.Dispose(disposing);
+        }
+
         #region Public members
 
         public event SpreadClickEventHandler SpreadClick;

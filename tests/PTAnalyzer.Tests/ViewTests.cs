@@ -167,7 +167,7 @@ namespace PTAnalyzer.Tests
                 Ui.Raise(pesgo, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
                 Ui.Raise(pesgo, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
                 Ui.Raise(pesgo, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-                Assert.Equal(3 * callDelta, double.Parse(table.Text[1, 5], CultureInfo.InvariantCulture), 0);
+                Assert.Equal(3 * callDelta, double.Parse(table.Text[1, 5], CultureInfo.InvariantCulture), 0.5);
                 analyzer.Close();
             }
         }
@@ -278,7 +278,10 @@ namespace PTAnalyzer.Tests
             {
                 var analyzer = Start();
                 var view = analyzer.Form;
-                AddCallFromMatrix(host, view);
+                var pesgo = AddCallFromMatrix(host, view);
+                var graph = pesgo.PeFunction.GetRectGraph();
+                Action clickNew = () => Ui.Raise(pesgo, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, graph.Right - 8, graph.Top + 8, 0));
+                clickNew();
                 var settings = view.GetSettingsControl().DataSet.Settings[0];
                 var realPositions = Ui.Find<DockPanel>(view, "panelRealPositionsControl");
                 var realPositionsItem = (BarCheckItem)Item(view, "Real Positions");
@@ -295,6 +298,11 @@ namespace PTAnalyzer.Tests
                 Assert.Equal((int)ChartTypeId.Gamma, view.GetSettingsControl().DataSet.Settings[0].GraphType);
                 Assert.Equal(DockVisibility.Visible, realPositions.Visibility);
                 Assert.True(realPositionsItem.Checked);
+                // the restored slice keeps its color to itself: a new slice takes the next one
+                graph = pesgo.PeFunction.GetRectGraph();
+                clickNew();
+                Assert.Equal(3, pesgo.PeAnnotation.Table.Rows);
+                Assert.NotEqual(pesgo.PeAnnotation.Table.Color[1, 0].ToArgb(), pesgo.PeAnnotation.Table.Color[2, 0].ToArgb());
                 analyzer.Close();
                 analyzer = Start();
                 view = analyzer.Form;

@@ -352,6 +352,10 @@ namespace PTAnalyzer
         public void AddPinnedSlice()
         {
             int n = AddSlice(new SliceData());
+            if (n < 0)
+            {
+                return;
+            }
             PriceHandler ph = GetPriceHandler(n);
             ph.Mode = PriceHandler.PriceMode.BasePrice;
             if (OnPriceChanged != null)
@@ -362,6 +366,10 @@ namespace PTAnalyzer
         }
         public int AddSlice(SliceData sd)
         {
+            if (NumSlices >= MaxSlices)
+            {
+                return -1;
+            }
             return AddSlice(sd, NewColor());
         }
 
@@ -433,9 +441,14 @@ namespace PTAnalyzer
                 List<SliceInfo> lstSlices = (List<SliceInfo>)serializer.Deserialize(reader);
                 reader.Close();
 
-                for (int n = 0; n < lstSlices.Count; n++)
+                for (int n = 0; n < lstSlices.Count && NumSlices < MaxSlices; n++)
                 {
                     SliceInfo si = lstSlices[n];
+                    int c = Array.FindIndex(colors, k => k.ToArgb() == si.ColorArgb);
+                    if (c >= 0)
+                    {
+                        colorbit[c] = true;
+                    }
 
                     PriceHandler ph = new PriceHandler(si.Mode);
                     ph.Field = si.Field;
@@ -443,7 +456,7 @@ namespace PTAnalyzer
 
                     SliceData sd = new SliceData();
                     sd.uprice = si.Price;
-                    addSlice(n, sd, Color.FromArgb(si.ColorArgb), ph);
+                    addSlice(NumSlices, sd, Color.FromArgb(si.ColorArgb), ph);
                 }
             }
             catch (Exception)
@@ -674,7 +687,12 @@ namespace PTAnalyzer
             inner.BackColor = Color.Black;
 
             m_priceUDIndex = row - 1;
+            Font oldFont = m_priceUD.Font;
             m_priceUD.Font = annotationFont;
+            if (oldFont != Pesgo1.Font)
+            {
+                oldFont.Dispose();
+            }
             m_priceUD.Size = new System.Drawing.Size(w, hsd.RectHotSpot.Bottom - hsd.RectHotSpot.Top);
             m_priceUD.Location = new System.Drawing.Point(hsd.RectHotSpot.Left, hsd.RectHotSpot.Top);
             m_priceUD.ValueChanged -= new EventHandler(tb_ValueChanged);

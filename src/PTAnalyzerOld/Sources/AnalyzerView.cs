@@ -812,7 +812,7 @@ namespace PTAnalyzer
             dockManager1.SaveLayoutToXml(LayoutFile);
             MemoryStream stream = new MemoryStream();
             if (gsh.ToStream(stream))
-                settingsControl1.DataSet.Settings[0].SliceHandlerState = stream.GetBuffer();
+                settingsControl1.DataSet.Settings[0].SliceHandlerState = stream.ToArray();
             settingsControl1.SaveSettings(SettingsFile);
             positionListControl1.SavePositions(PositionsFile);
             realPositionsListControl1.SaveLayout(RPosLayoutFile);
@@ -896,8 +896,9 @@ namespace PTAnalyzer
             realPositionsListControl1.RestoreDefaultLayout();
             SetPanelsState();
          }
-         catch (Exception)
+         catch (Exception ex)
          {
+             barStaticItem1.Caption = "Failed to restore default workspace: " + ex.Message;
          }
         }
         #endregion
@@ -1712,7 +1713,7 @@ namespace PTAnalyzer
             {
                 case 1:
                     panel = panelSpreadMtx;
-                    panel.Visibility = barCheckItem.Checked ? DevExpress.XtraBars.Docking.DockVisibility.AutoHide : DevExpress.XtraBars.Docking.DockVisibility.Visible;
+                    panel.Visibility = barCheckItem.Checked ? DevExpress.XtraBars.Docking.DockVisibility.Visible : DevExpress.XtraBars.Docking.DockVisibility.AutoHide;
                     break;
                 case 2:
                     panel = panelGraph2D;
@@ -1743,7 +1744,8 @@ namespace PTAnalyzer
             {
                 var panelToShow = GetTopDockPanel(panel);
                 panelToShow.Show();
-                panel.Width = Convert.ToInt32(panel.Tag);
+                if (panel.Tag != null)
+                    panel.Width = Convert.ToInt32(panel.Tag);
                 return;
             }
         }

@@ -94,19 +94,19 @@ namespace PTAnalyzer
             ToolStripItem tool = sender as ToolStripItem;
             if (tool.Selected)
             {
-                e.Graphics.FillRectangle(new SolidBrush(Color.DarkBlue), e.ClipRectangle);
+                e.Graphics.FillRectangle(Brushes.DarkBlue, e.ClipRectangle);
             }
             else
             {
-                e.Graphics.FillRectangle(new SolidBrush(Color.Black), e.ClipRectangle);
+                e.Graphics.FillRectangle(Brushes.Black, e.ClipRectangle);
             }
             e.Graphics.DrawString(tool.Text, tool.Font,
-                new SolidBrush(Color.White), 2, 2);
+                Brushes.White, 2, 2);
             
             ToolStripMenuItem drop = tool as ToolStripMenuItem;
             if (drop != null && drop.HasDropDownItems)
             {
-                DrawTriangle(e.Graphics, new SolidBrush(Color.White), e.ClipRectangle);
+                DrawTriangle(e.Graphics, Brushes.White, e.ClipRectangle);
             }
         }
 
