@@ -772,12 +772,12 @@ namespace PTAnalyzer
         void gsh_OnPriceChanged(object sender, GraphSlicesHandler.OnPriceChangedEventArgs e)
         {
             double uprice = e.Price ;
-            SliceData slicec = new SliceData();
-            slicec.uprice = uprice ;
+            SliceData slice = new SliceData();
+            slice.uprice = uprice ;
 
             PTAControls.Spread[] spreads = getSpreadsToGraph();
-            m_GAModel.CalculatePriceSlice(spreads, slicec, DateTime.Now) ;
-            gsh.UpdateSlice(e.Index, slicec);
+            m_GAModel.CalculatePriceSlice(spreads, slice, DateTime.Now) ;
+            gsh.UpdateSlice(e.Index, slice);
         }
         #endregion
 
@@ -791,11 +791,11 @@ namespace PTAnalyzer
         #region gsh_OnSliceXMoved
         void gsh_OnSliceXMoved(object sender, GraphSlicesHandler.OnSliceXMovedEventArgs e)
         {
-            SliceData slicec = new SliceData();
-            slicec.uprice = e.XGraph;
+            SliceData slice = new SliceData();
+            slice.uprice = e.XGraph;
             PTAControls.Spread[] spreads = getSpreadsToGraph();
-            m_GAModel.CalculatePriceSlice(spreads, slicec, DateTime.Now);
-            gsh.UpdateSlice(e.Index, slicec);
+            m_GAModel.CalculatePriceSlice(spreads, slice, DateTime.Now);
+            gsh.UpdateSlice(e.Index, slice);
         }
         #endregion
 
@@ -1235,9 +1235,9 @@ namespace PTAnalyzer
             Pesgo1.PeString.XAxisLabel = "Stock Price";
             if (!settingsControl1.DataSet.Settings[0].IsGraphTypeNull()) 
             {
-                ChartTypeId symbol = (ChartTypeId)settingsControl1.DataSet.Settings[0].GraphType;
-                Pesgo1.PeString.YAxisLabel = Enums.GetDescription(symbol);
-                Pesgo1.PeString.MainTitle = Enums.GetDescription(symbol) ;
+                ChartTypeId chartType = (ChartTypeId)settingsControl1.DataSet.Settings[0].GraphType;
+                Pesgo1.PeString.YAxisLabel = Enums.GetDescription(chartType);
+                Pesgo1.PeString.MainTitle = Enums.GetDescription(chartType) ;
             }
         } // set2DGraphData
         #endregion
@@ -1306,8 +1306,8 @@ namespace PTAnalyzer
         #region graphPosition3D
         private void graphPosition3D()
         {
-            PTAControls.Spread[] mytem = getSpreadsToGraph();
-            if (mytem.Length == 0)
+            PTAControls.Spread[] spreads = getSpreadsToGraph();
+            if (spreads.Length == 0)
             {
                 if (Pe3do1.PeData.Subsets > 1 || Pe3do1.PeData.Points > 1)
                 {
@@ -1322,7 +1322,7 @@ namespace PTAnalyzer
 
             double starttime = 0;
             double endtime = 0;
-            if (!m_GAModel.GetCalculationTimeFrames(mytem, ref starttime, ref endtime))
+            if (!m_GAModel.GetCalculationTimeFrames(spreads, ref starttime, ref endtime))
             {
                 initialize3DGraph();
                 Pe3do1.PeFunction.ReinitializeResetImage();
@@ -1330,7 +1330,7 @@ namespace PTAnalyzer
                 return;
             }
 
-            m_GAModel.Calculate3DPositionGraph(mytem, gdata, starttime, endtime);
+            m_GAModel.Calculate3DPositionGraph(spreads, gdata, starttime, endtime);
         }
         #endregion
 
@@ -1708,8 +1708,8 @@ namespace PTAnalyzer
                 return;
             DevExpress.XtraBars.Docking.DockPanel panel;
             BarCheckItem barCheckItem = (BarCheckItem)sender;
-            var flag = Convert.ToInt32(barCheckItem.Tag);
-            switch (flag)
+            var panelNumber = Convert.ToInt32(barCheckItem.Tag);
+            switch (panelNumber)
             {
                 case 1:
                     panel = panelSpreadMtx;

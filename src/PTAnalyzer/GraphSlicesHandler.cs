@@ -298,9 +298,9 @@ namespace PTAnalyzer
             m_mnuHandler = new GraphSlicesMenuHandler(this);
         }
 
-        public void Attach(Pesgo pego)
+        public void Attach(Pesgo pesgo)
         {
-            this.Pesgo1 = pego;
+            this.Pesgo1 = pesgo;
             createAnnotationTable();
             Pesgo1.PeAnnotation.Show = true;
             Pesgo1.PeAnnotation.InFront = true;
@@ -308,9 +308,9 @@ namespace PTAnalyzer
 
             Pesgo1.PeUserInterface.HotSpot.GraphAnnotation = AnnotationHotSpot.Both;
             Pesgo1.PeGraphAnnotHotSpot += this.Pesgo1_AnnotHotSpot;
-            Pesgo1.MouseMove += this.Pego1_MouseMove;
-            Pesgo1.MouseUp += this.Pego1_MouseUp;
-            Pesgo1.SizeChanged += this.Pego1_SizeChanged;
+            Pesgo1.MouseMove += this.Pesgo1_MouseMove;
+            Pesgo1.MouseUp += this.Pesgo1_MouseUp;
+            Pesgo1.SizeChanged += this.Pesgo1_SizeChanged;
 
             createPriceUD();
         }
@@ -343,7 +343,7 @@ namespace PTAnalyzer
             m_priceUD.Hide();
         }
 
-        private void Pego1_SizeChanged(object sender, EventArgs e)
+        private void Pesgo1_SizeChanged(object sender, EventArgs e)
         {
             m_priceUD.Hide();
             m_priceUDIndex = -1;
@@ -622,7 +622,7 @@ namespace PTAnalyzer
             m_lstPriceHandlers.RemoveAt(row);
         }
 
-        private void Pego1_PeTableAnnotation(object sender, Gigasoft.ProEssentials.EventArg.TableAnnotationEventArgs e)
+        private void Pesgo1_PeTableAnnotation(object sender, Gigasoft.ProEssentials.EventArg.TableAnnotationEventArgs e)
         {
             HotSpotData hsd = Pesgo1.PeFunction.GetHotSpotData();
             if (hsd.Type == HotSpotType.TableAnnotation)
@@ -729,12 +729,12 @@ namespace PTAnalyzer
             m_priceUDIndex = -1;
         }
 
-        private void Pego1_MouseUp(object sender, MouseEventArgs e)
+        private void Pesgo1_MouseUp(object sender, MouseEventArgs e)
         {
             m_AnnotationMoving = -1;
         }
 
-        private void Pego1_MouseMove(object sender, MouseEventArgs e)
+        private void Pesgo1_MouseMove(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left && m_AnnotationMoving != -1)
             {
@@ -832,7 +832,7 @@ namespace PTAnalyzer
             Pesgo1.PeAnnotation.Table.Text[0, (int)ColumnIndex.RESET] = "RESET";
             Pesgo1.PeAnnotation.Table.Underline[0, (int)ColumnIndex.RESET] = true;
             Pesgo1.PeAnnotation.Table.Bold[0, (int)ColumnIndex.RESET] = true;
-            Pesgo1.PeTableAnnotation += new Pesgo.TableAnnotationEventHandler(this.Pego1_PeTableAnnotation);
+            Pesgo1.PeTableAnnotation += new Pesgo.TableAnnotationEventHandler(this.Pesgo1_PeTableAnnotation);
         }
 
         private double getYBottom(int yAxis)

@@ -115,7 +115,7 @@ namespace PTAnalyzer
                 }
             }
 
-            double retVal1 = gd.XData[topPointIndex];
+            double topX = gd.XData[topPointIndex];
 
             // get the point closest to lineY on the bottom cone half (below dateline)
             int bottomPointIndex = gd.Points / 2;
@@ -127,15 +127,15 @@ namespace PTAnalyzer
                 }
             }
 
-            double retVal2 = gd.XData[bottomPointIndex];
+            double bottomX = gd.XData[bottomPointIndex];
 
             // consider case where the original days count is zero
-            if (topPointIndex == bottomPointIndex || retVal1 == retVal2 || lineY == 0)
+            if (topPointIndex == bottomPointIndex || topX == bottomX || lineY == 0)
             {
-                return new double[1] { retVal1 };
+                return new double[1] { topX };
             }
 
-            return new double[2] { retVal1, retVal2 };
+            return new double[2] { topX, bottomX };
         }
         // Draw a vertical line between top and bottom, where the Y axis lines intersect with the X axis
         private int drawVerticalConnectingLine(int n, Color clr, double TopY, double BottomY, double X, string text)
