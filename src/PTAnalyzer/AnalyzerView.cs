@@ -102,8 +102,6 @@ namespace PTAnalyzer
     	{
     		m_GAModel = m;
 
-            new GraphData(10, 100);
-
             InitializeComponent();
 
             PositionFromString(AppSettings.Default.WindowPosition, this);
@@ -120,8 +118,7 @@ namespace PTAnalyzer
             }
             catch (Exception e)
             {
-                string eMsg = "Error in MarketData.dll: " + e.Message;
-                MessageBox.Show(eMsg);
+                MessageBox.Show("Error in MarketData.dll: " + e.Message);
             }
 
             if (!Directory.Exists(PTAFolder))
@@ -193,8 +190,7 @@ namespace PTAnalyzer
 
             try
             {
-                SettingsDataSet settingsDataSet = settingsControl1.DataSet;
-                m_GAModel.Initialize(mdp2, settingsDataSet, dataSet, positionListControl1.TestDataSet);
+                m_GAModel.Initialize(mdp2, settingsControl1.DataSet, dataSet, positionListControl1.TestDataSet);
                 m_GAModel.Engine.ConnectionStatus += Engine_ConnectionStatus;
                 setConnectionStatus(m_GAModel.Engine.CurrentConnectionStatus);
                 Initialize2DGraph();
@@ -211,8 +207,7 @@ namespace PTAnalyzer
                 Pesgo1.PeFunction.ReinitializeResetImage();
                 Pe3do1.PeFunction.ReinitializeResetImage();
 
-                string[] spreadTypes = positionListControl1.GetSupportedSpreads() ;
-                foreach (string spread in spreadTypes)
+                foreach (string spread in positionListControl1.GetSupportedSpreads())
                 {
                     if (spread == "Ratio Spread 1x2")
                         cbSpreadType.Items.Add("Ratio/Back") ;
@@ -333,8 +328,7 @@ namespace PTAnalyzer
             if (m_GAModel.IsLoaded)
             {
                 symbols.Add(m_GAModel.CurrentSymbol);
-                string[] posSymbols = positionListControl1.GetAllSymbols();
-                symbols.AddRange(posSymbols);
+                symbols.AddRange(positionListControl1.GetAllSymbols());
             }
             return symbols.Distinct().ToArray();
         }
@@ -348,8 +342,7 @@ namespace PTAnalyzer
             labelSymbolError.Text = "Loading...";
             barStaticItem1.Caption = "";
 
-            string s = symbol.ToUpper();
-            m_GAModel.LoadAsset(s);
+            m_GAModel.LoadAsset(symbol.ToUpper());
         }
 
     	private void symbolLookupControl1_NewSymbol(object sender, SymbolLookupControl.NewSymbolEventArgs e)
@@ -383,8 +376,7 @@ namespace PTAnalyzer
                 _reader.AddSymbol(e.Symbol);
                 initSpreadMatrix();
 
-                string[] prioritySymbols = GetPrioritySymbolsToSubscribe();
-                m_GAModel.SubscribeChain(prioritySymbols);
+                m_GAModel.SubscribeChain(GetPrioritySymbolsToSubscribe());
                 Pesgo1.PeFunction.UndoZoom();
                 graphPosition();
                 timer1.Enabled = true;
@@ -756,12 +748,12 @@ namespace PTAnalyzer
             if (col == null || col == settingsControl1.DataSet.Settings.XShiftColumn)
             {
                 if (!settingsControl1.DataSet.Settings[0].IsXShiftNull())
-                    m_GAModel.Engine.GraphCalculator.XShiftPercent = (double)settingsControl1.DataSet.Settings[0].XShift;
+                    m_GAModel.Engine.GraphCalculator.XShiftPercent = settingsControl1.DataSet.Settings[0].XShift;
             }
             if (col == null || col == settingsControl1.DataSet.Settings.XZoomColumn)
             {
                 if (!settingsControl1.DataSet.Settings[0].IsXZoomNull())
-                    m_GAModel.Engine.GraphCalculator.XZoomPercent = (double)settingsControl1.DataSet.Settings[0].XZoom;
+                    m_GAModel.Engine.GraphCalculator.XZoomPercent = settingsControl1.DataSet.Settings[0].XZoom;
             }
 
             graphPosition();
@@ -771,9 +763,8 @@ namespace PTAnalyzer
         #region gsh_OnPriceChanged
         void gsh_OnPriceChanged(object sender, GraphSlicesHandler.OnPriceChangedEventArgs e)
         {
-            double uprice = e.Price ;
             SliceData slice = new SliceData();
-            slice.uprice = uprice ;
+            slice.uprice = e.Price ;
 
             PTAControls.Spread[] spreads = getSpreadsToGraph();
             m_GAModel.CalculatePriceSlice(spreads, slice, DateTime.Now) ;
@@ -842,9 +833,7 @@ namespace PTAnalyzer
                 gsh.RemoveAll();
                 if (!settingsControl1.DataSet.Settings[0].IsSliceHandlerStateNull())
                 {
-                    Byte[] bytes = settingsControl1.DataSet.Settings[0].SliceHandlerState;
-                    MemoryStream Stream = new MemoryStream(bytes);
-                    gsh.FromStream(Stream);
+                    gsh.FromStream(new MemoryStream(settingsControl1.DataSet.Settings[0].SliceHandlerState));
                 }
             }
             
@@ -864,8 +853,7 @@ namespace PTAnalyzer
             if (File.Exists(RPosLayoutFile))
                 realPositionsListControl1.RestoreLayout(RPosLayoutFile);
 
-            var defaultPos = AppSettings.Default.DefaultWindowPosition;
-            if (string.IsNullOrEmpty(defaultPos))
+            if (string.IsNullOrEmpty(AppSettings.Default.DefaultWindowPosition))
             {
                 AppSettings.Default.DefaultWindowPosition = PositionToString(this);
                 AppSettings.Default.Save();
@@ -1147,8 +1135,7 @@ namespace PTAnalyzer
         {   
                     if (e.MenuIndex == (int)Graph3DCustomMenuOption.eGraph3DCustomMenuAnimate)
                     {   //e.MenuIndex tells us that the user selected our custom menu item
- 						bool opt = Pe3do1.PeUserInterface.AutoRotation ;
-						Pe3do1.PeUserInterface.AutoRotation = !opt ;
+ 						Pe3do1.PeUserInterface.AutoRotation = !Pe3do1.PeUserInterface.AutoRotation ;
 
                 		Pe3do1.PeUserInterface.Menu.CustomMenuState[(short)Graph3DCustomMenuOption.eGraph3DCustomMenuAnimate, 0] = Pe3do1.PeUserInterface.AutoRotation == true ? Gigasoft.ProEssentials.Enums.CustomMenuState.Checked : Gigasoft.ProEssentials.Enums.CustomMenuState.Unchecked;
                     }
@@ -1168,10 +1155,10 @@ namespace PTAnalyzer
         {
             switch (n)
             {
-                case 0: return Color.FromArgb((int)settingsControl1.DataSet.Settings[0].Plot1Color);
-                case 1: return Color.FromArgb((int)settingsControl1.DataSet.Settings[0].Plot2Color);
-                case 2: return Color.FromArgb((int)settingsControl1.DataSet.Settings[0].Plot3Color);
-                case 3: return Color.FromArgb((int)settingsControl1.DataSet.Settings[0].Plot4Color);
+                case 0: return Color.FromArgb(settingsControl1.DataSet.Settings[0].Plot1Color);
+                case 1: return Color.FromArgb(settingsControl1.DataSet.Settings[0].Plot2Color);
+                case 2: return Color.FromArgb(settingsControl1.DataSet.Settings[0].Plot3Color);
+                case 3: return Color.FromArgb(settingsControl1.DataSet.Settings[0].Plot4Color);
                 default: return Color.White;
             }
         }
@@ -1221,15 +1208,15 @@ namespace PTAnalyzer
                 for (int p = 0; p < gdata.Points; ++p)
                 {
                     int i = s * gdata.Points + p ;
-                    Pesgo1.PeData.X[s, p] = (float)gdata.XData[i] ;
-                    Pesgo1.PeData.Y[s, p] = (float)gdata.YData[i] ;
+                    Pesgo1.PeData.X[s, p] = gdata.XData[i] ;
+                    Pesgo1.PeData.Y[s, p] = gdata.YData[i] ;
                 }
             }
 
             //fill x labels
             for (int p = 0; p < gdata.Points; ++p)
             {
-                Pesgo1.PeString.PointLabels[p] = ((float)gdata.XData[p]).ToString("0.00");
+                Pesgo1.PeString.PointLabels[p] = gdata.XData[p].ToString("0.00");
             }
 
             Pesgo1.PeString.XAxisLabel = "Stock Price";
@@ -1268,7 +1255,7 @@ namespace PTAnalyzer
             float[] xdata = gdata.XData;
             float[] ydata = gdata.YData;
             float[] zdata = gdata.ZData ;
-            IntPtr iptr = ((Gigasoft.ProEssentials.SpecialItems)Pe3do1.PeSpecial).HObject;
+            IntPtr iptr = Pe3do1.PeSpecial.HObject;
             Gigasoft.ProEssentials.Api.PEvsetW(iptr, PEP_faXDATAPOINTS, xdata, total);
             Gigasoft.ProEssentials.Api.PEvsetW(iptr, PEP_faYDATAPOINTS, ydata, total);
             Gigasoft.ProEssentials.Api.PEvsetW(iptr, PEP_faZDATAPOINTS, zdata, total);
@@ -1360,7 +1347,7 @@ namespace PTAnalyzer
                 return;
             }
 
-            bool ret = m_GAModel.Calculate2DPositionGraph(spreads, gdata, starttime, endtime);
+            m_GAModel.Calculate2DPositionGraph(spreads, gdata, starttime, endtime);
         }
         #endregion
         #region graphPosition
@@ -1560,12 +1547,11 @@ namespace PTAnalyzer
 
         private string PositionToString(Form frm)
         {
-            string ret = frm.Location.X.ToString() + "|" +
+            return frm.Location.X.ToString() + "|" +
                          frm.Location.Y.ToString() + "|" +
                          frm.Size.Width.ToString() + "|" +
                          frm.Size.Height.ToString() + "|" +
                          frm.WindowState;
-            return ret;
         }
 
         private void PositionFromString(string sWindowPos, Form form, bool bOverrideSize = false)

@@ -931,12 +931,11 @@ namespace PTAnalyzer
         //n is the number index, new index=n*4+0..3"
         private int[] getSubIndexes(int n)
         {
-            int[] pIndex = new int[] { 
+            return new int[] { 
                 n*4+0 + GraphAnnotationBaseIndex,
                 n*4+1 + GraphAnnotationBaseIndex, 
                 n*4+2 + GraphAnnotationBaseIndex, 
                 n*4+3 + GraphAnnotationBaseIndex };
-            return pIndex;
         }
 
         private Color getAnnotationLineColor(int n)

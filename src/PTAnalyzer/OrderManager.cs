@@ -582,7 +582,7 @@ namespace PTAnalyzer
             if(rows.Count() > 0)
             {
                 var firstRow            = rows.First();
-                currentSide             = (Side)firstRow.RP_SIDE;
+                currentSide             = firstRow.RP_SIDE;
                 currentQuantity         = Math.Abs(firstRow.RP_Quantity);
             }
                 
@@ -871,8 +871,8 @@ namespace PTAnalyzer
 
         private bool InstrumentLoaded(PositionInfo pos)
         {
-            PositionsDataSet.OptionsRow optionRow = _dataSet.GetOptionBySymbol((string)pos.Symbol);
-            PositionsDataSet.UnderliersRow underlierRow = _dataSet.GetUnderlierBySymbol((string)pos.Symbol);
+            PositionsDataSet.OptionsRow optionRow = _dataSet.GetOptionBySymbol(pos.Symbol);
+            PositionsDataSet.UnderliersRow underlierRow = _dataSet.GetUnderlierBySymbol(pos.Symbol);
             return optionRow != null || underlierRow != null;
         }
 

@@ -39,8 +39,8 @@ namespace PTAnalyzer
             Pesgo1.PeGrid.WorkingAxis = 0;
             for (int i = 0; i < gd.Points; ++i)
             {
-                Pesgo1.PeData.X[subset, i] = (float)gd.XData[i];
-                Pesgo1.PeData.Y[subset, i] = (float)gd.YData[i];
+                Pesgo1.PeData.X[subset, i] = gd.XData[i];
+                Pesgo1.PeData.Y[subset, i] = gd.YData[i];
             }
         }
         // Draw a horizontal date line for each +/- 1/2 probability
