@@ -7,7 +7,7 @@ namespace MarketDataEngine
 {
     public class GraphCalculator
     {
-        private const double DaysPerYear = 365.0;
+        internal const double DaysPerYear = 365.0;
 
         private readonly PricingEngine _engine;
         private readonly PositionsDataSet _dataSet;

@@ -199,7 +199,7 @@ namespace MarketDataEngine
         private void UpdateImpliedVolatility(PositionsDataSet.OptionsRow option)
         {
             var underlier = _dataSet.GetUnderlierBySymbol(option.USYMBOL);
-            double years = (option.EXPIRATION.ToOADate() - DateTime.Now.ToOADate()) / 365.0;
+            double years = (option.EXPIRATION.ToOADate() - DateTime.Now.ToOADate()) / GraphCalculator.DaysPerYear;
             if (underlier == null)
                 return;
             option.IV = ImpliedVolatility(option.OTYPE == (int)OptionsComplex2010.OptionType.Call, underlier.LAST,

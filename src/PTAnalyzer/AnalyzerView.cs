@@ -1119,7 +1119,7 @@ namespace PTAnalyzer
             
             //Custom menu items to add to the popup menu
             Pe3do1.PeUserInterface.Menu.CustomMenuText[(short)Graph3DCustomMenuOption.eGraph3DCustomMenuAnimate] = "Animate";
-            Pe3do1.PeUserInterface.Menu.CustomMenuState[0, 0] = Pe3do1.PeUserInterface.AutoRotation == true ? Gigasoft.ProEssentials.Enums.CustomMenuState.Checked : Gigasoft.ProEssentials.Enums.CustomMenuState.Unchecked;
+            Pe3do1.PeUserInterface.Menu.CustomMenuState[(short)Graph3DCustomMenuOption.eGraph3DCustomMenuAnimate, 0] = Pe3do1.PeUserInterface.AutoRotation == true ? Gigasoft.ProEssentials.Enums.CustomMenuState.Checked : Gigasoft.ProEssentials.Enums.CustomMenuState.Unchecked;
             Pe3do1.PeUserInterface.Menu.CustomMenuText[1] = "|";
             Pe3do1.PeUserInterface.Menu.CustomMenuText[(short)Graph3DCustomMenuOption.eGraph3DCustomMenuMaximize] = "Maximize";
 

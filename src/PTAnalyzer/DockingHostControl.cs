@@ -5,7 +5,6 @@ namespace PTAnalyzer
 {
     public class DockingHostControl : XtraUserControl
     {
-        #region Component Designer generated code
         /// <summary> 
         /// Required designer variable.
         /// </summary>
@@ -45,7 +44,6 @@ namespace PTAnalyzer
 
         }
 
-        #endregion
         #endregion
 
         public DockingHostControl()
